@@ -1,0 +1,60 @@
+/// <summary>Информация о карте</summary>
+[System.Serializable] public struct TCardInfo {
+	/// <summary>Масть</summary>
+	public int suit;
+	/// <summary>Номер</summary>
+	public int number;
+	/// <summary>Тип</summary>
+	public TCardKind kind;
+	/// <summary>Заморожена</summary>
+	public bool freezed;
+	/// <summary>Заблокирована (предмет)</summary>
+	public int blocked;
+	/// <summary>Привязана (предмет)</summary>
+	public int tied;
+	/// <summary>Залочена (ключ)</summary>
+	public int locked;
+	/// <summary>Стена (предмет блокировки)</summary>
+	public int wall;
+	/// <summary>Защита</summary>
+	public TArmor armor;
+	/// <summary>Перевязана</summary>
+	public bool wrapped;
+	/// <summary>Горит</summary>
+	public bool burned;
+	/// <summary>Лиана (предмет блокировки)</summary>
+	public int rooted;
+	/// <summary>Туман (предмет блокировки)</summary>
+	public int misted;
+	
+	/// <summary>Конструктор</summary>
+	public TCardInfo(
+	int iSuit, 
+	int iNumber, 
+	TCardKind iKind, 
+	bool iFreezed,
+	int iBlocked,
+	int iTied,
+	int iLocked,
+	int iWall,
+	TArmor iArmor,
+	bool iWrapped,
+	bool iBurned,
+	int iRooted,
+	int iMisted
+	) {
+		suit = iSuit;
+		number = iNumber;
+		kind = iKind;
+		freezed = iFreezed;
+		blocked = iBlocked;
+		tied = iTied;
+		locked = iLocked;
+		wall = iWall;
+		armor = iArmor;
+		wrapped = iWrapped;
+		burned = iBurned;
+		rooted = iRooted;
+		misted = iMisted;
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class s_DestroyEvent : MonoBehaviour {
+	
+	public void OnFinishEvent () {
+		Destroy(gameObject);
+	}
+}

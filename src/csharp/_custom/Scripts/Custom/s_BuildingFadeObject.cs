@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class s_BuildingFadeObject : MonoBehaviour {
+	public float startFading;
+	public bool doFadeAnimation = true;
+}
