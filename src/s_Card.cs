@@ -432,7 +432,7 @@ public class s_Card : MonoBehaviour
         }
     }
 
-    public void RotateInstant(TCardStatus iStatus, bool iForced)
+    public void RotateInstant(TCardStatus iStatus, bool iForced = false)
     {
         status = iStatus;
         if (iForced)

@@ -398,7 +398,7 @@ public class s_Game : MonoBehaviour {
     // combo 
 
     public void CheckForCombo(TEventName iEvent) {
-        if (iEvent == TEventName.onPlaceCard) {
+        if (iEvent == TEventName.onDeckStartOpening) {
             if (combo >= s_Const.comboStartsAt) {
                 multiplier += (float) (combo - s_Const.comboStartsAt + 1 + s_Player.GetUpgradeValue(4)) * 0.1f;
 

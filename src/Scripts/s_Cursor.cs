@@ -325,7 +325,7 @@ public class s_Cursor : MonoBehaviour
 	}
 	
 	
-	public void UnPick(bool restoreSaved)
+	public void UnPick(bool restoreSaved = true)
 	{
 		s_Audio.instance.StopSfx(s_Audio.instance.sfx.sfx_card_moveBurnedTorch);
 		

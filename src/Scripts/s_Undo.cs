@@ -5,7 +5,7 @@ public class s_Undo : MonoBehaviour
 {
 	private List<TUndoMove> undo = new List<TUndoMove>();
 	
-	public void Add(s_LevelCard iCard, s_LevelCard iSavedCard, int iBonusIndex)
+	public void Add(s_LevelCard iCard, s_LevelCard iSavedCard = null, int iBonusIndex = -1)
 	{
 		TUndoMove move = new TUndoMove();
 		

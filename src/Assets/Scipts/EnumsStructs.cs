@@ -7,67 +7,22 @@ using Object = UnityEngine.Object;
 
 #region INT ENUMS
 [Serializable]
-public enum TCropType { Default, Inverted, Center, None }
+public enum TCropType { Default, Inverted, Center, None, Normal = Default }
 
-public enum WallpaperStyle { Fill, Fit, Span, Stretch, Tile, Center }
+public enum WallpaperStyle { Fill, Fit, Span, Stretch, Tile, Center, Default = Fill }
 
 [Serializable]
 public enum TShowKind { MoveFrom }
-public enum TTargetsKind { Default, OnlyTargeted, ExcludeTargeted }
-
-public enum TTutorialAction
-{
-    Click,
-    ButtonClick,
-    CardClick,
-    BuyUpgrade,
-    MapOpen,
-    MapClick,
-    DeckClick,
-    WaitForMatchCard,
-    WaitForTurnDeckCard,
-    WaitForManaCollect,
-    WaitForShopOpen,
-    WaitForShopClose,
-    WaitForChainLightningAttack,
-    WaitForWildCardMatched,
-    WaitForWildCardOpened,
-    WildCardClick,
-    WaitForCardUnlock,
-    WaitForSpiderMatched,
-    SpiderClick,
-    RootsClick,
-    WaitForSplinterAnimFinished,
-    MistClick,
-    WaitForUnMist,
-}
+public enum TTargetsKind { Default, OnlyTargeted, ExcludeTargeted, All = Default }
 
 public enum TFadeAudioType { Idle, FadeIn, FadeOut, FadeOutForOSTPanel }
+
+[Serializable]
+public enum TBuildType { Fade, Burn, BurnIverted, Animation }
 
 #endregion
 
 #region STRINGABLE ENUMS
-public enum TTutorialName
-{
-    Map,
-    Level_0,
-    Building,
-    Level_1,
-    Level_2,
-    Level_3,
-    Level_5,
-    Level_6,
-    Level_8,
-    Level_11,
-    Level_14,
-    Level_23,
-    Level_40,
-    Level_80,
-    Level_81,
-    Level_120,
-    Level_122,
-}
-
 [Serializable]
 public enum TCheckBoxName
 {
@@ -115,6 +70,56 @@ public enum TDialogFinish { Game, StageComplete }
 #endregion
 
 #region STRUCTS
+[Serializable]
+public struct TRange
+{
+    public float Min;
+    public float Max;
+    public TRange(float iMin, float iMax) { Min = iMin; Max = iMax; }
+}
+
+[Serializable]
+public struct TLineF
+{
+    public float A;
+    public float B;
+    public TLineF(float iA, float iB) { A = iA; B = iB; }
+}
+
+public struct TPoint
+{
+    public int X;
+    public int Y;
+    public TPoint(int iX, int iY) { X = iX; Y = iY; }
+}
+
+[Serializable]
+public struct TCardPrefab
+{
+    public Sprite[] suitsTop;
+    public Sprite[] suitsBottom;
+    public Sprite[] numbersBlackTop;
+    public Sprite[] numbersBlackBottom;
+    public Sprite[] numbersRedTop;
+    public Sprite[] numbersRedBottom;
+    public Sprite paperDefault;
+    public Sprite paperWild_0;
+    public Sprite paperWild_1;
+    public Sprite paperSpecial_0;
+    public Sprite paperSpecial_1;
+    public TSuitsSprites[] icons;
+    public TSuitsSprites[] wildIcons;
+    public Sprite axeIcon;
+    public Sprite keyIcon;
+    public Sprite torchIcon;
+    public Sprite fireIcon;
+    public Sprite hummerIcon;
+    public Sprite waterIcon;
+    public Sprite scytheIcon;
+    public Sprite scissorsIcon;
+    public Sprite lampIcon;
+}
+
 [Serializable]
 public struct TDifficultyData
 {

@@ -197,7 +197,7 @@ public class s_Level : MonoBehaviour {
         return resault;
     }
 
-    public void RecalculateClickableObjects(bool iInstant) {
+    public void RecalculateClickableObjects(bool iInstant = false) {
         for (int i = 0; i < groups.Length; i++) {
             if (groups[i] != null) {
                 groups[i].RecalculateClickableObjects(iInstant);

@@ -31,17 +31,17 @@
 	public TCardInfo(
 	int iSuit, 
 	int iNumber, 
-	TCardKind iKind, 
-	bool iFreezed,
-	int iBlocked,
-	int iTied,
-	int iLocked,
-	int iWall,
-	TArmor iArmor,
-	bool iWrapped,
-	bool iBurned,
-	int iRooted,
-	int iMisted
+	TCardKind iKind = TCardKind.Default, 
+	bool iFreezed = false,
+	int iBlocked = 0,
+	int iTied = 0,
+	int iLocked = 0,
+	int iWall = 0,
+	TArmor iArmor = default(TArmor),
+	bool iWrapped = false,
+	bool iBurned = false,
+	int iRooted = 0,
+	int iMisted = 0
 	) {
 		suit = iSuit;
 		number = iNumber;

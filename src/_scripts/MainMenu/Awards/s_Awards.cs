@@ -271,7 +271,7 @@ public class s_Awards : MonoBehaviour {
 		sAlpha.initialized = false;
 	}
 
-	public static void CheckForNewAwards(GameObject prefab) {
+	public static void CheckForNewAwards(GameObject prefab = null) {
 		if (!s_Common.isNewAwardNow) {
 			int medal = -1;
 			for(int i = 0; i < 10; i++) {

@@ -81,7 +81,7 @@ public class s_Button : MonoBehaviour
 		return found;
 	}
 	
-	public static bool UpdateButtonTr(Transform iTr,GameObject iOwner)
+	public static bool UpdateButtonTr(Transform iTr,GameObject iOwner = null)
 	{
 		bool found = false;
 		s_Button sBtn = iTr.GetComponent <s_Button> ();

@@ -1,0 +1,2 @@
+/// <summary>Положение карты</summary>
+[System.Serializable] public enum TCardStatus { None, Opened, Closed, DeckOpened, DeckClosed, WildInDeck }
