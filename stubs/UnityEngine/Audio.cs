@@ -31,7 +31,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Play, Stop and Pause change the state; time runs on while playing, and a clip that is not looped ends.</summary>
+    /// <summary>Play (from the current time), Stop (back to 0) and Pause change the state; time runs on while playing, and a clip that is not looped ends.</summary>
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
@@ -46,7 +46,7 @@ namespace UnityEngine
 
         public void Play()
         {
-            playing = true; paused = false; time = 0;
+            playing = true; paused = false;
             Started?.Invoke(this);
         }
         public void Stop() { playing = false; paused = false; time = 0; }

@@ -1,0 +1,58 @@
+// The start of the game on the engine stand-in: sets the folders, runs the load-time methods, loads the boot
+// scenes and runs frames, printing what happens, until the game asks for the main menu.
+using System;
+using System.IO;
+using UnityEngine;
+
+namespace Player
+{
+    static class Program
+    {
+        static int Main()
+        {
+            for (DirectoryInfo d = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); d != null; d = d.Parent)
+                if (File.Exists(Path.Combine(d.FullName, "src", "Assembly-CSharp.csproj"))) Application.dataPath = Path.Combine(d.FullName, "src");
+
+            Engine.Logged += line => Console.WriteLine("log:   " + line);
+            AudioSource.Started += s => Console.WriteLine("sound: " + s.name + (s.clip == null ? "" : " (" + s.clip.name + ")"));
+            bool mainMenu = false;
+            Engine.RegisterScene("MainMenu", () => mainMenu = true);
+
+            Engine.RunRuntimeInitializeMethods(typeof(s_TextData).Assembly);
+            Console.WriteLine("texts: language " + (s_Common.debugLanguage == "" ? Application.systemLanguage.ToString() : s_Common.debugLanguage)
+                + ", loaded " + s_TextData.textWereLoaded + ", play button \"" + s_TextData.mm_buttonPlay.text + "\", "
+                + s_TextData.dialogs.Count + " dialogs, " + s_TextData.credits.Count + " credit blocks");
+
+            Scenes.Boot();
+            string scene = "";
+            Sprite logo = null;
+            int frames = 0;
+            while (!mainMenu && !Engine.QuitRequested && frames++ < 3000)
+            {
+                Engine.Step(1f / 30);
+                string now = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+                if (now != scene)
+                {
+                    if (scene == "LoadSoundData") Console.WriteLine("sound files loaded: " + LoadedClips() + " sound effects");
+                    Console.WriteLine("scene: " + (scene = now));
+                }
+                if (s_SplashScreen.instance != null && s_SplashScreen.instance.logoSprRend.sprite != logo)
+                    Console.WriteLine("logo:  " + (logo = s_SplashScreen.instance.logoSprRend.sprite).name);
+            }
+            float music, sfx;
+            Scenes.mixer.GetFloat("musicVolume", out music);
+            Scenes.mixer.GetFloat("sfxVolume", out sfx);
+            Console.WriteLine(string.Format("volumes: music {0:F1} dB, sfx {1:F1} dB", music, sfx));
+            Console.WriteLine(mainMenu ? "the game asks for the main menu: boot done" : "stopped before the main menu");
+            return mainMenu && Engine.Exceptions.Count == 0 ? 0 : 1;
+        }
+
+        static int LoadedClips()
+        {
+            int count = 0;
+            foreach (AudioSource source in s_Audio.instance.GetComponentsInChildren<AudioSource>(true))
+                if (source.clip != null) count++;
+            return count;
+        }
+    }
+}
