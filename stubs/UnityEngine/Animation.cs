@@ -103,7 +103,6 @@ namespace UnityEngine
             return Start(animation);
         }
         public void CrossFade(string animation) { Play(animation); }
-        public bool IsPlaying(string name) { return current != null && current.clip.name == name; }
         public void Stop() { if (current != null) current.time = 0; current = null; }
     }
 

@@ -11,7 +11,6 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledTime { get { return realtimeSinceStartup; } }
         public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
         public static float timeScale = 1;
@@ -34,7 +33,6 @@ namespace UnityEngine
         public static Vector3 mousePosition;
         public static string inputString = "";
         public static bool anyKey { get { return held.Count > 0; } }
-        public static bool anyKeyDown { get { return down.Count > 0; } }
 
         /// <summary>Host side: presses (true) or releases (false) a key, mouse button ("mouse 0") or virtual button ("Fire1").</summary>
         public static void Set(string name, bool pressed)
@@ -58,8 +56,6 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { return held.Contains(Name(key)); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(Name(key)); }
         public static bool GetKeyDown(string name) { return down.Contains(name); }
-        public static bool GetKeyUp(KeyCode key) { return up.Contains(Name(key)); }
-        public static bool GetButton(string name) { return held.Contains(name); }
         public static bool GetButtonDown(string name) { return down.Contains(name); }
         public static bool GetButtonUp(string name) { return up.Contains(name); }
         public static bool GetMouseButton(int button) { return held.Contains("mouse " + button); }
@@ -126,7 +122,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Engine.Log(message == null ? "Null" : message.ToString()); }
-        public static void LogWarning(object message) { Log(message); }
         public static void LogError(object message) { Log(message); }
     }
 

@@ -36,7 +36,7 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1, pitch = 1;
-        public bool loop, mute;
+        public bool loop;
         public float time;
         [NonSerialized] bool playing, paused;
         public bool isPlaying { get { return playing && !paused; } }
@@ -61,22 +61,17 @@ namespace UnityEngine
         }
     }
 
-    public class AudioLowPassFilter : Behaviour
-    {
-        public float cutoffFrequency = 5000;
-    }
+    public class AudioLowPassFilter : Behaviour { }
 
     /// <summary>Loads a file:// URL at once: bytes, text and an AudioClip that remembers its file.</summary>
-    public class WWW : IDisposable
+    public class WWW
     {
-        public string url { get; private set; }
         public string error { get; private set; }
         public byte[] bytes { get; private set; }
         public bool isDone { get { return true; } }
         readonly string path;
         public WWW(string url)
         {
-            this.url = url;
             path = new Uri(url.Replace("file:////", "file:///")).LocalPath;
             if (File.Exists(path)) bytes = File.ReadAllBytes(path);
             else { bytes = new byte[0]; error = "Couldn't open file " + path; }
@@ -84,7 +79,6 @@ namespace UnityEngine
         public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
         public AudioClip GetAudioClip() { return error == null ? AudioClip.FromFile(path) : null; }
         public AudioClip GetAudioClip(bool threeD) { return GetAudioClip(); }
-        public void Dispose() { }
     }
 }
 

@@ -175,18 +175,6 @@ namespace UnityEngine
         }
 
         // ---- destroy ----
-        internal static void DestroyLater(Object obj, float t)
-        {
-            GameObject host = new GameObject("Destroy timer");
-            host.AddComponent<MonoBehaviour>().StartCoroutine(DestroyAfter(obj, t, host));
-        }
-        static IEnumerator DestroyAfter(Object obj, float t, GameObject host)
-        {
-            yield return new WaitForSeconds(t);
-            Object.Destroy(obj);
-            Object.Destroy(host);
-        }
-
         internal static void DestroyNow(Object obj)
         {
             if (obj == null) return;
@@ -281,12 +269,6 @@ namespace UnityEngine
             return true;
         }
 
-        internal static IEnumerator InvokeLater(MonoBehaviour b, string methodName, float time)
-        {
-            yield return new WaitForSeconds(time);
-            Call(b, FindMethod(b.GetType(), methodName), null);
-        }
-
         // ---- Instantiate ----
         internal static Object Clone(Object original, Transform parent, Vector3? position, Quaternion? rotation)
         {
@@ -373,13 +355,12 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator root;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object wait;
         internal float waitFrom;
         internal int waitFrame;
         internal bool done;
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; root = routine; stack.Push(routine); }
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; stack.Push(routine); }
     }
     public class YieldInstruction { }
     public sealed class WaitForEndOfFrame : YieldInstruction { }

@@ -17,7 +17,6 @@ namespace UnityEngine
 
         internal virtual bool Alive { get { return !destroyed; } }
 
-        public int GetInstanceID() { return id; }
         public override int GetHashCode() { return id; }
         public override bool Equals(object other) { return ReferenceEquals(this, other); }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
@@ -32,7 +31,6 @@ namespace UnityEngine
         public static implicit operator bool(Object o) { return o != null; }
 
         public static void Destroy(Object obj) { if (obj != null) Engine.destroyQueue.Add(obj); }
-        public static void Destroy(Object obj, float t) { if (obj != null) Engine.DestroyLater(obj, t); }
         public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object obj)
         {
@@ -41,13 +39,9 @@ namespace UnityEngine
         }
 
         public static Object Instantiate(Object original) { return Engine.Clone(original, null, null, null); }
-        public static Object Instantiate(Object original, Transform parent) { return Engine.Clone(original, parent, null, null); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, null, position, rotation); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Engine.Clone(original, parent, position, rotation); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null, null, null); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Engine.Clone(original, parent, null, null); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Engine.Clone(original, null, position, rotation); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Engine.Clone(original, parent, position, rotation); }
 
         public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
         public static T[] FindObjectsOfType<T>() where T : Object
@@ -208,14 +202,8 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return StartCoroutine((IEnumerator)Engine.FindMethod(GetType(), methodName).Invoke(this, null));
-        }
         public void StopCoroutine(Coroutine routine) { if (routine != null && routine.owner == this) routine.done = true; }
-        public void StopCoroutine(IEnumerator routine) { Engine.coroutines.Where(c => c.owner == this && c.root == routine).ToList().ForEach(c => c.done = true); }
         public void StopAllCoroutines() { Engine.StopCoroutines(this); }
-        public void Invoke(string methodName, float time) { StartCoroutine(Engine.InvokeLater(this, methodName, time)); }
         public static void print(object message) { Debug.Log(message); }
     }
 }

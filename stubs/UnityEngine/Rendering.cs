@@ -114,12 +114,6 @@ namespace UnityEngine
             Vector3 c = transform.position;
             return new Vector3(c.x + (p.x - Screen.width / 2f) * unit, c.y + (p.y - Screen.height / 2f) * unit, c.z + p.z);
         }
-        public Vector3 WorldToScreenPoint(Vector3 p)
-        {
-            float unit = 2 * orthographicSize / Screen.height;
-            Vector3 c = transform.position;
-            return new Vector3((p.x - c.x) / unit + Screen.width / 2f, (p.y - c.y) / unit + Screen.height / 2f, p.z - c.z);
-        }
     }
 
     public class Collider2D : Behaviour
@@ -154,7 +148,6 @@ namespace UnityEngine
             return Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled && c.Holds(origin))
                 .Select(c => new RaycastHit2D { collider = c, point = origin }).ToArray();
         }
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) { return RaycastAll(origin, direction).FirstOrDefault(); }
     }
 }
 

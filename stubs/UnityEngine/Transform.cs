@@ -16,8 +16,6 @@ namespace UnityEngine
 
         public Transform parent { get { return parentTr; } set { SetParent(value, true); } }
         public Transform root { get { return parentTr == null ? this : parentTr.root; } }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
         public void SetParent(Transform newParent) { SetParent(newParent, true); }
@@ -41,14 +39,6 @@ namespace UnityEngine
         static float Div(float a, float b) { return b == 0 ? a : a / b; }
 
         public int GetSiblingIndex() { return parentTr == null ? 0 : parentTr.children.IndexOf(this); }
-        public void SetSiblingIndex(int index)
-        {
-            if (parentTr == null) return;
-            parentTr.children.Remove(this);
-            parentTr.children.Insert(Mathf.Clamp(index, 0, parentTr.children.Count), this);
-        }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
 
         public Transform Find(string path)
         {
@@ -88,8 +78,6 @@ namespace UnityEngine
         }
 
         public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-        public void Translate(Vector3 translation) { localPosition += translation; }
 
         internal static void MakeRect(GameObject go)
         {

@@ -21,14 +21,12 @@ namespace UnityEngine.Events
                 copy.listeners.Add(d.Target == null ? d : Delegate.CreateDelegate(d.GetType(), map(d.Target), d.Method));
             return copy;
         }
-        public void RemoveAllListeners() { listeners.Clear(); }
     }
 
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
         public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
     }
 
