@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: not the engine. UnityEvent, the UI InputField and TextMeshPro (text state only).
+// Stand-in for the Unity engine and for TextMeshPro: not the real thing. UnityEvent, the UI InputField and TextMeshPro (text state only).
 using System;
 using System.Collections.Generic;
 using System.Linq;
