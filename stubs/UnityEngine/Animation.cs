@@ -15,7 +15,6 @@ namespace UnityEngine
     public class AnimationClip : Object
     {
         public float length;
-        public bool loop;
         readonly List<AnimationEvent> events = new List<AnimationEvent>();
         public AnimationClip() { }
         public AnimationClip(string name, float length, params AnimationEvent[] events)
@@ -80,14 +79,7 @@ namespace UnityEngine
             float from = fresh ? -1 : s.time;
             fresh = false;
             s.time += (unscaled ? Time.unscaledDeltaTime : Time.deltaTime) * s.speed * speed;
-            float length = s.clip.length;
-            if (s.clip.loop && length > 0 && s.time > length)
-            {
-                s.clip.Fire(gameObject, from, length);
-                s.time %= length;
-                from = -1;
-            }
-            else if (s.time >= length) { s.time = length; if (current == s) current = null; }
+            if (s.time >= s.clip.length) { s.time = s.clip.length; if (current == s) current = null; }
             s.clip.Fire(gameObject, from, s.time);
         }
     }

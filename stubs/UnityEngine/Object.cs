@@ -67,14 +67,12 @@ namespace UnityEngine
         public Transform transform { get; internal set; }
         public GameObject gameObject { get { return this; } }
 
-        public GameObject() : this("New Game Object") { }
-        public GameObject(string name, params Type[] types)
+        public GameObject(string name)
         {
             objectName = name;
             transform = new Transform();
             Attach(transform);
             Engine.objects.Add(this);
-            foreach (Type t in types) AddComponent(t);
         }
 
         /// <summary>Stand-in's way to make a prefab: the object and its children are kept aside, get no messages and are only cloned.</summary>
@@ -116,7 +114,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         public Component GetComponent(Type type) { return components.FirstOrDefault(c => c.Alive && type.IsInstanceOfType(c)); }
-        public T[] GetComponents<T>() { return components.Where(c => c.Alive).OfType<T>().ToArray(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
@@ -156,7 +153,6 @@ namespace UnityEngine
             }
             if (!found && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
     }
 
     public class Component : Object
@@ -173,14 +169,11 @@ namespace UnityEngine
         public bool CompareTag(string t) { return owner.tag == t; }
 
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return owner.GetComponent(type); }
-        public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return owner.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
         public void GetComponentsInChildren<T>(List<T> result) { owner.GetComponentsInChildren(false, result); }
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { owner.GetComponentsInChildren(includeInactive, result); }
         public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { owner.SendMessage(methodName, value, options); }
     }
 
     public class Behaviour : Component
