@@ -7,7 +7,7 @@ using UnityEngine.Audio;
 
 namespace Player
 {
-    public static class Scenes
+    public static partial class Scenes
     {
         public static readonly AudioMixer mixer = new AudioMixer { name = "Master" };
 
@@ -18,6 +18,7 @@ namespace Player
             // the resolution scene's own script is not among the game's files: it goes on to the splash
             Engine.RegisterScene("ChangeResolution", () => UnityEngine.SceneManagement.SceneManager.LoadScene("Splash"));
             Engine.RegisterScene("Splash", Splash);
+            Engine.RegisterScene("MainMenu", MainMenu);
             UnityEngine.SceneManagement.SceneManager.LoadScene("LoadSoundData");
         }
 
@@ -28,6 +29,8 @@ namespace Player
             common.SetActive(false);
             s_Common sCommon = common.AddComponent<s_Common>();
             sCommon.sCommonPrefabs = common.AddComponent<s_CommonPrefabs>();
+            sCommon.sCommonPrefabs.messages = Messages();
+            sCommon.sCommonPrefabs.pNewAward = NewAward();
             sCommon.curves = new[]
             {
                 Curve(0, 0, 1, 1), Curve(0, 0, 0.5f, 1, 1, 0), Curve(0, 0, 1, 2), Curve(0, 1, 1, 0), Curve(0, 0, 1, 1), Curve(0, 0, 0.5f, 1, 1, 0)
@@ -49,83 +52,71 @@ namespace Player
 
             new GameObject("Prefabs").AddComponent<s_Prefabs>();
 
-            GameObject music = new GameObject("MusicAndAmbience");
-            music.SetActive(false);
+            Music("logo_music");
+
+            new GameObject("LoadSoundData").AddComponent<s_LoadSoundData>();
+        }
+
+        /// <summary>A scene's music and ambience: one track of a minute.</summary>
+        static void Music(string track)
+        {
+            GameObject music = Ui.Root("MusicAndAmbience");
             s_MusicAndAmbience sMusic = music.AddComponent<s_MusicAndAmbience>();
             sMusic.music = Source(music.transform, "music");
-            sMusic.music.clip = AudioClip.Create("logo_music", 44100 * 60, 2, 44100, false);
+            sMusic.music.clip = AudioClip.Create(track, 44100 * 60, 2, 44100, false);
             sMusic.ambience = Source(music.transform, "ambience");
             sMusic.lowPassMusic = sMusic.music.gameObject.AddComponent<AudioLowPassFilter>();
             sMusic.lowPassAmbience = sMusic.ambience.gameObject.AddComponent<AudioLowPassFilter>();
             sMusic.lowPassMusic.enabled = sMusic.lowPassAmbience.enabled = false;
             music.SetActive(true);
-
-            new GameObject("LoadSoundData").AddComponent<s_LoadSoundData>();
         }
 
         /// <summary>The splash: publisher logos found in Logos/, then the developer's logo.</summary>
         public static void Splash()
         {
-            GameObject camera = new GameObject("Main Camera") { tag = "MainCamera" };
-            camera.AddComponent<Camera>();
+            Ui.Camera();
 
             GameObject splash = new GameObject("SplashScreen");
             splash.SetActive(false);
             s_SplashScreen sSplash = splash.AddComponent<s_SplashScreen>();
 
-            GameObject logo = Child(splash.transform, "logo");
+            GameObject logo = Ui.Child(splash.transform, "logo");
             sSplash.logoObj = logo;
             sSplash.logoSprRend = logo.AddComponent<SpriteRenderer>();
             sSplash.sLogo = logo.AddComponent<s_Logo>();
             sSplash.sLogo.anim = logo.AddComponent<Animation>();
-            sSplash.sLogo.anim.AddClip(Clip("logo", 3, "StartEvent", 0, "MiddleEvent", 1, "StartFadeOutEvent", 2, "FinishEvent", 3), "logo");
-            sSplash.sLogo.anim.AddClip(Clip("logo_middle", 2, "MiddleEvent", 0, "StartFadeOutEvent", 1, "FinishEvent", 2), "logo_middle");
-            sSplash.sLogo.anim.AddClip(Clip("logo_fadeout", 1, "StartFadeOutEvent", 0, "FinishEvent", 1), "logo_fadeout");
+            sSplash.sLogo.anim.AddClip(Ui.Clip("logo", 3, "StartEvent", 0, "MiddleEvent", 1, "StartFadeOutEvent", 2, "FinishEvent", 3), "logo");
+            sSplash.sLogo.anim.AddClip(Ui.Clip("logo_middle", 2, "MiddleEvent", 0, "StartFadeOutEvent", 1, "FinishEvent", 2), "logo_middle");
+            sSplash.sLogo.anim.AddClip(Ui.Clip("logo_fadeout", 1, "StartFadeOutEvent", 0, "FinishEvent", 1), "logo_fadeout");
             logo.SetActive(false);
 
-            GameObject cydatec = Child(splash.transform, "cydatec");
+            GameObject cydatec = Ui.Child(splash.transform, "cydatec");
             s_CYDATEC_Logo sCydatec = cydatec.AddComponent<s_CYDATEC_Logo>();
             sSplash.cydatecObj = cydatec;
             sSplash.sCydatec = sCydatec;
             sCydatec.mixer = mixer;
             sCydatec.sfx = Source(cydatec.transform, "sfx");
             sCydatec.anim = cydatec.AddComponent<Animation>();
-            sCydatec.anim.AddClip(Clip("cydatec_logo_0", 4.5f, "PlaySoundEvent", 0.2f, "CanSkipEvent", 0.5f, "MiddleEvent", 2, "PreFinishEvent", 3.5f, "FinishEvent", 4.5f), "cydatec_logo_0");
-            sCydatec.anim.AddClip(Clip("cydatec_logo_middle", 2.5f, "MiddleEvent", 0, "PreFinishEvent", 1.5f, "FinishEvent", 2.5f), "cydatec_logo_middle");
-            sCydatec.anim.AddClip(Clip("cydatec_logo_prefinish", 1, "PreFinishEvent", 0, "FinishEvent", 1), "cydatec_logo_prefinish");
-            GameObject grain = Child(cydatec.transform, "grain");
+            sCydatec.anim.AddClip(Ui.Clip("cydatec_logo_0", 4.5f, "PlaySoundEvent", 0.2f, "CanSkipEvent", 0.5f, "MiddleEvent", 2, "PreFinishEvent", 3.5f, "FinishEvent", 4.5f), "cydatec_logo_0");
+            sCydatec.anim.AddClip(Ui.Clip("cydatec_logo_middle", 2.5f, "MiddleEvent", 0, "PreFinishEvent", 1.5f, "FinishEvent", 2.5f), "cydatec_logo_middle");
+            sCydatec.anim.AddClip(Ui.Clip("cydatec_logo_prefinish", 1, "PreFinishEvent", 0, "FinishEvent", 1), "cydatec_logo_prefinish");
+            GameObject grain = Ui.Child(cydatec.transform, "grain");
             grain.AddComponent<s_CYDATEC_Grain>().material = new Material();
             cydatec.SetActive(false);
 
             splash.SetActive(true);
         }
 
-        static GameObject Child(Transform parent, string name)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.SetParent(parent, false);
-            return go;
-        }
-
         static AudioSource Source(Transform parent, string name)
         {
-            return Child(parent, name).AddComponent<AudioSource>();
+            return Ui.Child(parent, name).AddComponent<AudioSource>();
         }
 
-        static AnimationCurve Curve(params float[] timeValue)
+        public static AnimationCurve Curve(params float[] timeValue)
         {
             Keyframe[] keys = new Keyframe[timeValue.Length / 2];
             for (int i = 0; i < keys.Length; i++) keys[i] = new Keyframe(timeValue[2 * i], timeValue[2 * i + 1]);
             return new AnimationCurve(keys);
-        }
-
-        /// <summary>A clip of the given length with events: pairs of method name and time.</summary>
-        static AnimationClip Clip(string name, float length, params object[] events)
-        {
-            AnimationClip clip = new AnimationClip { name = name, length = length };
-            for (int i = 0; i < events.Length; i += 2)
-                clip.AddEvent(new AnimationEvent { functionName = (string)events[i], time = System.Convert.ToSingle(events[i + 1]) });
-            return clip;
         }
     }
 }

@@ -100,6 +100,15 @@ namespace UnityEngine
 
     public class Animator : ClipPlayer
     {
+        /// <summary>Stand-in for the controller's default state: played when the animator first runs.</summary>
+        public string defaultState;
+        [System.NonSerialized] bool entered;
+        internal override void Tick()
+        {
+            if (!entered && defaultState != null) Start(defaultState);
+            entered = true;
+            base.Tick();
+        }
         public void Play(string stateName) { Start(stateName); }
         public void Play(string stateName, int layer, float normalizedTime) { Start(stateName, normalizedTime); }
     }

@@ -40,6 +40,7 @@ public class BootTests
     public void Texts_LoadFromShippedFilesAndShowOnButtonsAndCaptions()
     {
         Play.NewRun();
+        Player.Scenes.LoadSoundData();
         Assert.Equal("Play", s_TextData.mm_buttonPlay.text);
 
         GameObject go = new GameObject("button");

@@ -1,6 +1,10 @@
-// Test helpers: a fresh run of the engine stand-in with the game's folders, and frames.
+// Test helpers: a fresh run of the engine stand-in with the game's folders, frames, and the player's mouse and keys.
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -17,15 +21,35 @@ static class Play
         throw new InvalidOperationException("repository not found");
     }
 
-    /// <summary>Clears the engine, points the game at the repository's data and at a new save folder.</summary>
+    // the game's static fields as a new process starts with them
+    static readonly List<KeyValuePair<FieldInfo, object>> statics = Statics();
+
+    static List<KeyValuePair<FieldInfo, object>> Statics()
+    {
+        List<KeyValuePair<FieldInfo, object>> list = new List<KeyValuePair<FieldInfo, object>>();
+        foreach (Type t in typeof(s_Common).Assembly.GetTypes())
+        {
+            if (t.ContainsGenericParameters) continue;
+            RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                if (!f.IsLiteral && !f.IsInitOnly) list.Add(new KeyValuePair<FieldInfo, object>(f, Copy(f.GetValue(null))));
+        }
+        return list;
+    }
+
+    static object Copy(object value)
+    {
+        return value is IList && !(value is Array) ? Activator.CreateInstance(value.GetType(), value) : value;
+    }
+
+    /// <summary>Clears the engine and the game's static state, points the game at the repository's data and at a new save folder.</summary>
     public static string NewRun()
     {
         Engine.Reset();
+        foreach (KeyValuePair<FieldInfo, object> f in statics) f.Key.SetValue(null, Copy(f.Value));
         Application.dataPath = Path.Combine(Repo, "src");
         string saves = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", saves);
-        s_Common.inputIsBlocked = false;
-        s_TextData.textWereLoaded = false;
         s_TextData.LoadTexts();
         return saves;
     }
@@ -48,6 +72,50 @@ static class Play
         Engine.Step(1f / 30);
         Input.Set("mouse 0", false);
     }
+
+    /// <summary>Boots as the start does and runs until the main menu is open.</summary>
+    public static s_MainMenu Menu()
+    {
+        Player.Scenes.Boot();
+        Until(() => Scene == "MainMenu");
+        Frames(100);
+        return s_MainMenu.instance;
+    }
+
+    /// <summary>Moves the mouse over the object (the centre of its collider, if it has one).</summary>
+    public static void Point(Component target)
+    {
+        BoxCollider2D box = target.GetComponent<BoxCollider2D>();
+        Vector3 world = box != null ? target.transform.TransformPoint(box.offset) : target.transform.position;
+        Camera cam = Camera.main;
+        float unit = 2 * cam.orthographicSize / Screen.height;
+        Input.mousePosition = new Vector3((world.x - cam.transform.position.x) / unit + Screen.width / 2f, (world.y - cam.transform.position.y) / unit + Screen.height / 2f, 0);
+    }
+
+    /// <summary>A click on the object, then the frames that its panel or message takes to open or close.</summary>
+    public static void Click(Component target, int frames = 40)
+    {
+        Point(target);
+        Click();
+        Frames(frames);
+    }
+
+    public static void Press(KeyCode key, int frames = 40)
+    {
+        Input.Set(key, true);
+        Engine.Step(1f / 30);
+        Input.Set(key, false);
+        Frames(frames);
+    }
+
+    public static void Type(string text)
+    {
+        Input.inputString = text;
+        Engine.Step(1f / 30);
+    }
+
+    /// <summary>The message on screen, if any.</summary>
+    public static string Message { get { return s_Message.instance == null ? null : s_Message.instance.txt.text; } }
 
     public static string Scene { get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; } }
 }
