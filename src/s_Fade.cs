@@ -32,11 +32,12 @@ public class s_Fade : MonoBehaviour
 			yield return null;
 		}
 		rend.color = Color.black;
+		// the new scene starts with free input and running time; its own Start may block it again
+		s_Common.inputIsBlocked = false;
+		Time.timeScale = 1f;
 		SceneManager.LoadScene(iScene);
 		yield return null;
 
-		s_Common.inputIsBlocked = false;
-		Time.timeScale = 1f;
 		for (float t = 1; t > 0; t -= Time.unscaledDeltaTime * iSpeed)
 		{
 			rend.color = new Color(0, 0, 0, t);

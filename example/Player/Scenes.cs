@@ -19,10 +19,15 @@ namespace Player
             Engine.RegisterScene("ChangeResolution", () => UnityEngine.SceneManagement.SceneManager.LoadScene("Splash"));
             Engine.RegisterScene("Splash", Splash);
             Engine.RegisterScene("MainMenu", MainMenu);
+            for (int n = 0; n < s_Player.locationsCount_ce; n++)
+            {
+                int location = n;
+                Engine.RegisterScene("Location_" + n, () => Location(location));
+            }
             UnityEngine.SceneManagement.SceneManager.LoadScene("LoadSoundData");
         }
 
-        /// <summary>First scene: the objects that live on (common data, sound effects, music) and the sound loader.</summary>
+        /// <summary>First scene: the objects that live on (common data with the prefabs, sound effects, music) and the sound loader.</summary>
         public static void LoadSoundData()
         {
             GameObject common = new GameObject("Common");
@@ -31,6 +36,11 @@ namespace Player
             sCommon.sCommonPrefabs = common.AddComponent<s_CommonPrefabs>();
             sCommon.sCommonPrefabs.messages = Messages();
             sCommon.sCommonPrefabs.pNewAward = NewAward();
+            sCommon.sCommonPrefabs.dialogs = Dialogs();
+            sCommon.sCommonPrefabs.pDialogsTemplateSprites = Ui.Blanks("dialog", 6);
+            sCommon.sCommonPrefabs.tutorials = Tutorials();
+            sCommon.sCommonPrefabs.pTutorialTemplateSprites = Ui.Blanks("tutorial", 6);
+            LevelPrefabs(common.AddComponent<s_Prefabs>());
             sCommon.curves = new[]
             {
                 Curve(0, 0, 1, 1), Curve(0, 0, 0.5f, 1, 1, 0), Curve(0, 0, 1, 2), Curve(0, 1, 1, 0), Curve(0, 0, 1, 1), Curve(0, 0, 0.5f, 1, 1, 0)
@@ -49,8 +59,6 @@ namespace Player
             }
             sAudio.sfx = (TSfxNames)sfx;
             audio.SetActive(true);
-
-            new GameObject("Prefabs").AddComponent<s_Prefabs>();
 
             Music("logo_music");
 

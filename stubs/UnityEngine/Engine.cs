@@ -56,7 +56,7 @@ namespace UnityEngine
             Time.Advance(deltaTime);
             RunStarts();
             foreach (MonoBehaviour b in Behaviours()) Message(b, "Update");
-            foreach (Component c in Live<Component>())
+            foreach (Component c in Live<Component>().Where(Ticks))
                 if (c is Behaviour ? ((Behaviour)c).isActiveAndEnabled : c.gameObject.activeInHierarchy) Call(c, () => c.Tick());
             ResumeCoroutines(false);
             RunStarts();
@@ -68,9 +68,19 @@ namespace UnityEngine
             if (sceneToLoad != null) LoadScene();
         }
 
+        /// <summary>The live components of the objects that are active now.</summary>
         static IEnumerable<T> Live<T>() where T : Component
         {
-            return objects.ToArray().SelectMany(g => g.components.ToArray()).OfType<T>().Where(c => c.Alive);
+            return objects.Where(g => g.activeInHierarchy).ToArray().SelectMany(g => g.components.ToArray()).OfType<T>().Where(c => c.Alive);
+        }
+        static readonly Dictionary<Type, bool> ticking = new Dictionary<Type, bool>();
+        static bool Ticks(Component c)
+        {
+            bool t;
+            Type type = c.GetType();
+            if (!ticking.TryGetValue(type, out t))
+                ticking[type] = t = type.GetMethod("Tick", BindingFlags.Instance | BindingFlags.NonPublic).DeclaringType != typeof(Component);
+            return t;
         }
         static IEnumerable<MonoBehaviour> Behaviours() { return Live<MonoBehaviour>().Where(b => b.isActiveAndEnabled && awoken.Contains(b) && !startPending.Contains(b)); }
 
@@ -95,10 +105,10 @@ namespace UnityEngine
         }
 
         // ---- messages ----
-        static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo> methods = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
         internal static MethodInfo FindMethod(Type type, string name)
         {
-            string key = type.FullName + "." + name;
+            KeyValuePair<Type, string> key = new KeyValuePair<Type, string>(type, name);
             MethodInfo m;
             if (methods.TryGetValue(key, out m)) return m;
             for (Type t = type; m == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)

@@ -5,18 +5,6 @@ using Xunit;
 // J4-J12: the main menu and its panels, reached from the boot through clicks, keys and typed text
 public class MenuTests
 {
-    /// <summary>A saved profile, as the name entry makes it; remembered when asked.</summary>
-    static s_profileData Profile(string name, bool remember = true)
-    {
-        s_SaveData.CreateNewProfile(name);
-        if (remember)
-        {
-            s_SaveData.lastProfile = s_Player.saveData.fileName;
-            s_SaveData.SaveCommonData();
-        }
-        return s_Player.saveData;
-    }
-
     [Fact]
     public void MainMenu_OpensNameEntryWithoutProfile_GreetsTheRememberedOne_ReportsAMissingFile()
     {
@@ -27,14 +15,14 @@ public class MenuTests
         Assert.Equal("Player", menu.sEnterName.inputFld.text);
 
         Play.NewRun();
-        Profile("Ann");
+        Play.Profile("Ann");
         menu = Play.Menu();
         Assert.Equal("Welcome, Ann!", menu.welcomeCaption_0.text);
         Assert.False(menu.sEnterName.gameObject.activeSelf);
         Assert.Equal("Ann", s_Player.saveData.playerName);
 
         string saves = Play.NewRun();
-        File.Delete(Path.Combine(saves, Profile("Bob").fileName));
+        File.Delete(Path.Combine(saves, Play.Profile("Bob").fileName));
         menu = Play.Menu();
         Assert.Equal(s_TextData.msg_profilenotfound.text, Play.Message);
         Assert.True(menu.sEnterName.gameObject.activeSelf);
@@ -82,8 +70,8 @@ public class MenuTests
     public void ChoosePlayer_ChoosesAnother_DeletesAfterConfirmation_AndWillNotCloseEmpty()
     {
         Play.NewRun();
-        string bob = Profile("Bob", false).fileName;
-        Profile("Ann");
+        string bob = Play.Profile("Bob", false).fileName;
+        Play.Profile("Ann");
         s_MainMenu menu = Play.Menu();
         s_ChoosePlayer choose = menu.sChoosePlayer;
         Play.Click(menu.transform.Find("panel/buttonPlayer").GetComponent<s_Button>());
@@ -122,7 +110,7 @@ public class MenuTests
     public void ChoosePlayer_AtTheProfileLimit_CreateShowsProfilesCount()
     {
         Play.NewRun();
-        for (int i = 0; i < 16; i++) Profile("P" + i);
+        for (int i = 0; i < 16; i++) Play.Profile("P" + i);
         s_MainMenu menu = Play.Menu();
         Play.Click(menu.transform.Find("panel/buttonPlayer").GetComponent<s_Button>());
         Play.Click(menu.sChoosePlayer.sBtn_create);
@@ -134,7 +122,7 @@ public class MenuTests
     public void NewGame_SavesTheChosenModeAndTutorialBox_ThenGoesToTheMap()
     {
         Play.NewRun();
-        string file = Profile("Ann").fileName;
+        string file = Play.Profile("Ann").fileName;
         s_MainMenu menu = Play.Menu();
         Play.Click(menu.buttonPlay);
         Assert.True(menu.sNewGame.gameObject.activeSelf);
@@ -152,7 +140,7 @@ public class MenuTests
     public void Options_TrackBarsCheckBoxesAndModeChangeSettings_ClosingSavesThem()
     {
         Play.NewRun();
-        string file = Profile("Ann").fileName;
+        string file = Play.Profile("Ann").fileName;
         s_MainMenu menu = Play.Menu();
         Play.Click(menu.buttonOptions);
         s_Options options = menu.sOptions;
@@ -197,7 +185,7 @@ public class MenuTests
     public void BacksPanel_ChosenBackIsMarkedAndSavedWithTheOptions()
     {
         Play.NewRun();
-        string file = Profile("Ann").fileName;
+        string file = Play.Profile("Ann").fileName;
         s_MainMenu menu = Play.Menu();
         Play.Click(menu.buttonOptions);
         Play.Click(menu.sOptions.buttonChooseBack);
@@ -217,7 +205,7 @@ public class MenuTests
     public void Awards_SlotsShowProgress_NewAwardsPopOneAfterAnotherAndAreSaved()
     {
         Play.NewRun();
-        s_profileData ann = Profile("Ann");
+        s_profileData ann = Play.Profile("Ann");
         ann.maxCombo = 12;
         ann.data[1].coinsCollected = 80000;
         s_SaveData.SaveCurrentProfile();
@@ -249,7 +237,7 @@ public class MenuTests
     public void Credits_BuiltFromTheTexts_ScrollAndClose()
     {
         Play.NewRun();
-        Profile("Ann");
+        Play.Profile("Ann");
         s_MainMenu menu = Play.Menu();
         Play.Click(menu.buttonCredits);
         s_Caption[] lines = menu.sCredits.sTr.GetComponentsInChildren<s_Caption>();
@@ -267,7 +255,7 @@ public class MenuTests
     public void Exit_AsksFirst_NoCloses_YesQuits()
     {
         Play.NewRun();
-        Profile("Ann");
+        Play.Profile("Ann");
         s_MainMenu menu = Play.Menu();
         Play.Click(menu.buttonExit);
         Assert.Equal(s_TextData.msg_exit.text, Play.Message);

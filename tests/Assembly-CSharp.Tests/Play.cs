@@ -82,11 +82,45 @@ static class Play
         return s_MainMenu.instance;
     }
 
+    /// <summary>A saved profile, as the name entry makes it; remembered when asked.</summary>
+    public static s_profileData Profile(string name, bool remember = true)
+    {
+        s_SaveData.CreateNewProfile(name);
+        if (remember)
+        {
+            s_SaveData.lastProfile = s_Player.saveData.fileName;
+            s_SaveData.SaveCommonData();
+        }
+        return s_Player.saveData;
+    }
+
+    /// <summary>From the main menu to a level, as a click on its map marker goes there; runs until its scene is built.</summary>
+    public static void Level(int level)
+    {
+        Menu();
+        s_Game.loadLevel = level;
+        s_Game.loadLocation = level / s_Player.levelsInLocation;
+        s_Game.doLoad = true;
+        s_Fade.ChangeScene("Location_" + s_Game.loadLocation, s_Const.fadeMiddle, true);
+        Until(() => Scene == "Location_" + s_Game.loadLocation);
+        Frames(1);
+    }
+
+    /// <summary>Runs until the cards are dealt and input is free.</summary>
+    public static void Dealt()
+    {
+        Until(() => s_Level.instance != null && s_Level.instance.startAnimCardsCount <= 0 && !s_Common.inputIsBlocked && s_Game.instance.updateInput);
+    }
+
     /// <summary>Moves the mouse over the object (the centre of its collider, if it has one).</summary>
     public static void Point(Component target)
     {
         BoxCollider2D box = target.GetComponent<BoxCollider2D>();
-        Vector3 world = box != null ? target.transform.TransformPoint(box.offset) : target.transform.position;
+        Point(box != null ? target.transform.TransformPoint(box.offset) : target.transform.position);
+    }
+
+    public static void Point(Vector3 world)
+    {
         Camera cam = Camera.main;
         float unit = 2 * cam.orthographicSize / Screen.height;
         Input.mousePosition = new Vector3((world.x - cam.transform.position.x) / unit + Screen.width / 2f, (world.y - cam.transform.position.y) / unit + Screen.height / 2f, 0);
