@@ -2,7 +2,7 @@
 // each level is laid out from s_Group and s_LevelCard objects (with s_Spider, s_Roots and s_Mists where it has
 // them) and saved with s_levelData.LevelToData and BinaryFormatter, as the game's level editor saves them.
 // Plain content: four pyramids of six cards, coins and mana on some cards, and each obstacle with its tool from
-// the level whose tutorial explains it on. Run: dotnet run --project example/Levels
+// the level whose tutorial explains it on (open on that level, covered after it). Run: dotnet run --project example/Levels
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -69,7 +69,8 @@ namespace Levels
             }
 
             int upper = 0, bottom = 0;
-            Func<s_LevelCard> Covered = () => cards[upperSlots[upper][0]][upperSlots[upper++][1]];
+            // an obstacle lies open on the level that introduces it, covered on the levels after it
+            Func<int, s_LevelCard> Covered = intro => n == intro ? cards[bottomSlots[bottom][0]][bottomSlots[bottom++][1]] : cards[upperSlots[upper][0]][upperSlots[upper++][1]];
             Func<TCardKind, s_LevelCard> Tool = kind => { s_LevelCard c = cards[bottomSlots[bottom][0]][bottomSlots[bottom++][1]]; c.cardInfo.kind = kind; return c; };
             if (n == 0)
             {
@@ -78,19 +79,19 @@ namespace Levels
                 level.deckFixedCards = new[] { new TCardInfo(0, 5), new TCardInfo(1, 9) };
             }
             if (n >= 2) Tool(TCardKind.Wild);
-            if (n >= 3) { Covered().cardInfo.locked = 1; Tool(TCardKind.Key); }
-            if (n >= 5) { Covered().cardInfo.blocked = 2; Tool(TCardKind.Axe); }
-            if (n >= 6) { Covered().cardInfo.tied = 1; Tool(TCardKind.Scissors); }
-            if (n >= 8) Covered().cardInfo.freezed = true;
-            if (n >= 11) { Covered().cardInfo.wall = 1; Tool(TCardKind.Hummer); }
-            if (n >= 14) { Covered().cardInfo.burned = true; Tool(TCardKind.Water); }
-            if (n >= 23) { s_LevelCard c = Covered(); c.cardInfo.armor.spades = c.cardInfo.armor.hearts = true; }
+            if (n >= 3) { Covered(3).cardInfo.locked = 1; Tool(TCardKind.Key); }
+            if (n >= 5) { Covered(5).cardInfo.blocked = 1; Tool(TCardKind.Axe); }
+            if (n >= 6) { Covered(6).cardInfo.tied = 1; Tool(TCardKind.Scissors); }
+            if (n >= 8) Covered(8).cardInfo.freezed = true;
+            if (n >= 11) { Covered(11).cardInfo.wall = 1; Tool(TCardKind.Hummer); }
+            if (n >= 14) { Covered(14).cardInfo.burned = true; Tool(TCardKind.Water); }
+            if (n >= 23) { s_LevelCard c = Covered(23); c.cardInfo.armor.spades = c.cardInfo.armor.hearts = true; }
             s_Spider spider = null;
             s_Roots roots = null;
             s_Mists mists = null;
             if (n >= 40)
             {
-                s_LevelCard wrapped = Covered();
+                s_LevelCard wrapped = Covered(40);
                 wrapped.cardInfo.wrapped = true;
                 Tool(TCardKind.Torch);
                 Tool(TCardKind.Fire);
@@ -104,7 +105,7 @@ namespace Levels
             }
             if (n >= 80)
             {
-                s_LevelCard rooted = Covered();
+                s_LevelCard rooted = Covered(80);
                 rooted.cardInfo.rooted = 1;
                 Tool(TCardKind.Scythe);
                 roots = GameObject.Prefab("Roots").AddComponent<s_Roots>();
@@ -119,7 +120,7 @@ namespace Levels
             }
             if (n >= 120)
             {
-                s_LevelCard misted = Covered();
+                s_LevelCard misted = Covered(120);
                 misted.cardInfo.misted = 1;
                 Tool(TCardKind.Lamp);
                 mists = GameObject.Prefab("Mists").AddComponent<s_Mists>();

@@ -120,6 +120,7 @@ namespace Player
         {
             GameObject root = GameObject.Prefab("Game");
             s_Game game = root.AddComponent<s_Game>();
+            root.AddComponent<s_CheatsInput>();
             game.sLevel = Ui.Child(root.transform, "Level").AddComponent<s_Level>();
             game.sLevel.tr = game.sLevel.transform;
 

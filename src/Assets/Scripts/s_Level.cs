@@ -881,7 +881,7 @@ public class s_Level : MonoBehaviour {
                 if (lCard.cardInfo.misted > 0)
                 {
                     if (lCard.mistAnimCoroutine != null) {
-                        StopCoroutine(lCard.mistAnimCoroutine);
+                        lCard.StopCoroutine(lCard.mistAnimCoroutine);
                     }
                     if (lCard.mistRend_front != null) {
                         Color finalColor = lCard.mistRend_front.color;
