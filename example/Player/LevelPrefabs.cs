@@ -148,8 +148,7 @@ namespace Player
             Set(game.sComboText, "anim", Ui.Animation(comboText, Ui.Clip("comboText_show_0", 1.5f)));
             comboText.SetActive(false);
 
-            game.sResults = Ui.Child(root.transform, "Results").AddComponent<s_Results>();
-            game.sResults.gameObject.SetActive(false);
+            game.sResults = Results(root.transform);
             return root;
         }
 

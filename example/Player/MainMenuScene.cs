@@ -251,8 +251,8 @@ namespace Player
             message.bottomTr = Ui.Image(message.tr, "bottom").transform;
             message.txt = Ui.Caption(message.tr, "text");
             bool two = yes != null && twoButtons;
-            message.button0 = Ui.Button(message.tr, "button0", root, two ? -1.2f : 0, -1.3f, yes == null ? message.Close : yes(message));
-            if (two) message.button1 = Ui.Button(message.tr, "button1", root, 1.2f, -1.3f, message.Close);
+            message.button0 = Ui.Button(message.tr, "button0", root, two ? -1.2f : 0, -3.2f, yes == null ? message.Close : yes(message));
+            if (two) message.button1 = Ui.Button(message.tr, "button1", root, 1.2f, -3.2f, message.Close);
             return root;
         }
 

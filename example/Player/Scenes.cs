@@ -19,6 +19,7 @@ namespace Player
             Engine.RegisterScene("ChangeResolution", () => UnityEngine.SceneManagement.SceneManager.LoadScene("Splash"));
             Engine.RegisterScene("Splash", Splash);
             Engine.RegisterScene("MainMenu", MainMenu);
+            Engine.RegisterScene("Map", Map);
             for (int n = 0; n < s_Player.locationsCount_ce; n++)
             {
                 int location = n;

@@ -47,7 +47,7 @@ namespace UnityEngine
             objects.Clear(); destroyQueue.Clear(); coroutines.Clear(); awoken.Clear(); startPending.Clear(); scenes.Clear();
             Exceptions.Clear(); sceneToLoad = null; QuitRequested = false;
             SceneManager.active = new Scene("");
-            Time.Reset(); Input.Reset(); Time.timeScale = 1;
+            Time.Reset(); Input.Reset(); Random.Reset(); Time.timeScale = 1;
         }
 
         /// <summary>Runs one frame of the given length in seconds.</summary>

@@ -227,6 +227,8 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random rnd = new System.Random();
+        /// <summary>A new run draws the same numbers each time, so that runs can be repeated.</summary>
+        internal static void Reset() { rnd = new System.Random(1); }
         public static float value { get { return (float)rnd.NextDouble(); } }
         public static int Range(int min, int max)
         {

@@ -94,6 +94,15 @@ static class Play
         return s_Player.saveData;
     }
 
+    /// <summary>From the main menu's Play to the map, and the frames of the map's opening.</summary>
+    public static s_Map Map(int frames = 90)
+    {
+        Click(Menu().buttonPlay);
+        Until(() => Scene == "Map");
+        Frames(frames);
+        return s_Map.instance;
+    }
+
     /// <summary>From the main menu to a level, as a click on its map marker goes there; runs until its scene is built.</summary>
     public static void Level(int level)
     {
@@ -110,6 +119,23 @@ static class Play
     public static void Dealt()
     {
         Until(() => s_Level.instance != null && s_Level.instance.startAnimCardsCount <= 0 && !s_Common.inputIsBlocked && s_Game.instance.updateInput);
+    }
+
+    /// <summary>Clears a level of plain cards: gives the cards ranks that follow one another up from the pile's card,
+    /// then plays them pyramid by pyramid, open row first, as the covers allow.</summary>
+    public static void ClearLevel()
+    {
+        int rank = s_Game.instance.sDeck.GetTopCard().cardInfo.number;
+        List<s_LevelCard> order = new List<s_LevelCard>();
+        foreach (s_Group group in s_Level.instance.GetComponentsInChildren<s_Group>())
+            foreach (int j in new[] { 3, 4, 5, 1, 2, 0 }) order.Add(group.cards[j]);
+        foreach (s_LevelCard card in order)
+        {
+            rank = rank == 14 ? 2 : rank + 1;
+            card.cardInfo.number = rank;
+            card.UpdateCard();
+        }
+        foreach (s_LevelCard card in order) Click(card, 12);
     }
 
     /// <summary>Moves the mouse over the object (the centre of its collider, if it has one).</summary>

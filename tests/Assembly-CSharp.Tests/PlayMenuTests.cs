@@ -57,7 +57,7 @@ public class PlayMenuTests
 
         Play.Click(Bonus(3), 2);
         Assert.Equal(TPickedObject.Asteroid, s_Cursor.instance.picked);
-        s_LevelCard target = Table.First(c => c.Clickable && c.cardInfo.kind == TCardKind.None);
+        s_LevelCard target = Table.First(c => c.isAvaliable() && c.cardInfo.kind == TCardKind.None);
         Play.Click(target, 90);
         Assert.False(target.gameObject.activeSelf);
         Assert.Equal(0, player.data[0].bonuses[3]);

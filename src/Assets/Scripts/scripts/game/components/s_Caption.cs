@@ -261,7 +261,7 @@ public class s_Caption : MonoBehaviour
 	public void AssignText(txt_Text iText,string iUpdatedText)
 	{
 		AssignText(iText);
-		text = iUpdatedText;
+		if (iUpdatedText != null) text = iUpdatedText;
 	}
 
 }
