@@ -29,7 +29,7 @@ namespace Player
             menu.buttonAchievements = Ui.Button(panel, "buttonAwards", root, 0, 0.7f, menu.Awards);
             menu.buttonOptions = Ui.Button(panel, "buttonOptions", root, 0, -0.1f, menu.Options);
             menu.buttonCredits = Ui.Button(panel, "buttonCredits", root, 0, -0.9f, menu.Credits);
-            menu.buttonExtras = Ui.Button(panel, "buttonExtras", root, 0, -1.7f, null);
+            menu.buttonExtras = Ui.Button(panel, "buttonExtras", root, 0, -1.7f, Extras().Open);
             menu.buttonExit = Ui.Button(panel, "buttonExit", root, 0, -2.5f, menu.Exit);
 
             menu.sNewGame = NewGame();

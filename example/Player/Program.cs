@@ -14,6 +14,7 @@ namespace Player
             for (DirectoryInfo d = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); d != null; d = d.Parent)
                 if (File.Exists(Path.Combine(d.FullName, "src", "Assembly-CSharp.csproj"))) Application.dataPath = Path.Combine(d.FullName, "src");
 
+            Scenes.Desktop(null);
             Engine.Logged += line => Console.WriteLine("log:   " + line);
             AudioSource.Started += s => Console.WriteLine("sound: " + s.name + (s.clip == null ? "" : " (" + s.clip.name + ")"));
             Engine.RunRuntimeInitializeMethods(typeof(s_TextData).Assembly);

@@ -1,6 +1,8 @@
 // The host's part of the boot scenes: the objects that Unity's scene files would hold, built from the game's
 // own components and wired as the scenes wire them. Art and sound are blank placeholders; the animation
 // clips carry the events that the scripts expect.
+using System;
+using System.IO;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Audio;
@@ -10,6 +12,24 @@ namespace Player
     public static partial class Scenes
     {
         public static readonly AudioMixer mixer = new AudioMixer { name = "Master" };
+
+        /// <summary>The Windows desktop that the game runs on, as its stand-ins play it: the game's window is the host's
+        /// (user32), Explorer is on the PATH, and the registry has the desktop key that Windows always has. When a
+        /// folder is given, what the stand-ins record goes to files there (user32.txt, explorer.txt).</summary>
+        public static void Desktop(string records)
+        {
+            Environment.SetEnvironmentVariable("USER32_WINDOW", s_Const.appWindowName);
+            if (records != null)
+            {
+                Directory.CreateDirectory(records);
+                Environment.SetEnvironmentVariable("USER32_STATE", Path.Combine(records, "user32.txt"));
+                Environment.SetEnvironmentVariable("EXPLORER_LOG", Path.Combine(records, "explorer.txt"));
+            }
+            string stubs = Path.GetFullPath(Path.Combine(Application.dataPath, "..", "stubs"));
+            if (!Environment.GetEnvironmentVariable("PATH").StartsWith(stubs))
+                Environment.SetEnvironmentVariable("PATH", stubs + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
+            Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Control Panel\Desktop").Close();
+        }
 
         /// <summary>Registers the boot scenes and loads the first one: the sound loader.</summary>
         public static void Boot()

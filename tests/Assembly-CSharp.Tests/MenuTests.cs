@@ -139,7 +139,7 @@ public class MenuTests
     [Fact]
     public void Options_TrackBarsCheckBoxesAndModeChangeSettings_ClosingSavesThem()
     {
-        Play.NewRun();
+        string run = Play.NewRun();
         string file = Play.Profile("Ann").fileName;
         s_MainMenu menu = Play.Menu();
         Play.Click(menu.buttonOptions);
@@ -167,6 +167,8 @@ public class MenuTests
         Assert.False(s_SaveData.cursor);
         Assert.False(s_Cursor.instance.cursorObj.activeSelf);
         Assert.False(Screen.fullScreen);
+        Play.Frames(20);
+        Assert.Contains("window 448 156 ", File.ReadAllText(Path.Combine(run, "user32.txt")));
         Assert.True(options.relaxedCheckBox.IsChecked);
         Assert.False(options.normalCheckBox.IsChecked);
 

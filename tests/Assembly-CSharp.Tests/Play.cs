@@ -50,6 +50,7 @@ static class Play
         Application.dataPath = Path.Combine(Repo, "src");
         string saves = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", saves);
+        Player.Scenes.Desktop(saves);
         s_TextData.LoadTexts();
         return saves;
     }

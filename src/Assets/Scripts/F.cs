@@ -101,6 +101,6 @@ public static class F
 	public static void OpenFolderInWinExplorer(string iPath)
 	{
 		Directory.CreateDirectory(iPath);
-		Process.Start("explorer.exe", iPath.Replace('/', '\\'));
+		Process.Start("explorer.exe", "\"" + iPath.Replace('/', '\\') + "\"");
 	}
 }

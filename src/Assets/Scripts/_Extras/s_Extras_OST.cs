@@ -135,7 +135,6 @@ public class s_Extras_OST : MonoBehaviour {
 		
 		shadowRend.color = new Color(shadowCol.r, shadowCol.g, shadowCol.b, shadowCol.a);
 		
-		ExternalInput(true);
 		isAnimating = false;
 		
 		gameObject.SetActive(false);

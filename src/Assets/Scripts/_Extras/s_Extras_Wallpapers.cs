@@ -176,7 +176,6 @@ public class s_Extras_Wallpapers : MonoBehaviour {
 		}
 		shadowRend.color = new Color(shadowCol.r, shadowCol.g, shadowCol.b, shadowCol.a);
 		
-		ExternalInput(true);
 		isAnimating = false;
 		
 		gameObject.SetActive(false);

@@ -143,7 +143,6 @@ public class s_Extras_characters : MonoBehaviour {
 		}
 		shadowRend.color = new Color(shadowCol.r, shadowCol.g, shadowCol.b, shadowCol.a);
 		
-		ExternalInput(true);
 		isAnimating = false;
 		
 		gameObject.SetActive(false);
