@@ -24,15 +24,6 @@ public class LevelTests
     }
 
     /// <summary>Gives a card on the table the rank and suit that a test needs, as a level's fixed card has them.</summary>
-    static s_LevelCard Deal(s_LevelCard card, int number, int suit = 0)
-    {
-        card.cardInfo.number = number;
-        card.cardInfo.suit = suit;
-        card.UpdateCard();
-        return card;
-    }
-
-    static s_LevelCard Top { get { return s_Game.instance.sDeck.GetTopCard(); } }
 
     [Fact]
     public void Dialog_OpensBeforeTheFirstLevel_ClicksLeadIntoIt_ASeenDialogIsSkipped()
@@ -75,7 +66,7 @@ public class LevelTests
         Assert.Equal(4, groups.Length);
         Assert.All(groups, g => Assert.Equal(6, g.cards.Count));
         Assert.Equal(12, OpenCards().Count);
-        Assert.Equal(TCardStatus.DeckOpened, Top.status);
+        Assert.Equal(TCardStatus.DeckOpened, Play.Top.status);
         Assert.Equal(40 - 24 - 1, s_Game.instance.sDeck.GetCardsLeft());
         Assert.Equal("2", s_Game.instance.sGui.levelCaption.text);
         Assert.Empty(Engine.Exceptions);
@@ -90,10 +81,7 @@ public class LevelTests
         player.tutorial = true;
         s_SaveData.SaveCurrentProfile();
         Play.Level(0);
-        Play.Frames(40);
-        Play.Click();
-        Play.Frames(40);
-        Play.Click();
+        Play.ThroughDialog();
         Play.Until(() => s_Tutorial.instance != null);
         Play.Frames(40);
         s_Tutorial tutorial = s_Tutorial.instance;
@@ -107,7 +95,7 @@ public class LevelTests
         Assert.True(other.gameObject.activeSelf);
         Play.Click(asked);
         Play.Until(() => tutorial.stage == 2);
-        Assert.Same(asked, Top);
+        Assert.Same(asked, Play.Top);
 
         Play.Point(new Vector3(0, -1.5f, 0));
         Play.Click();
@@ -157,8 +145,8 @@ public class LevelTests
         s_Group[] groups = s_Game.instance.sLevel.GetComponentsInChildren<s_Group>();
         s_LevelCard[] g0 = groups[0].cards.ToArray(), g1 = groups[1].cards.ToArray();
         player = s_Player.saveData;
-        Deal(Top, 13, 2);
-        s_LevelCard nine = Deal(g1[4], 9), ace = Deal(g0[3], 14), two = Deal(g0[4], 2), four = Deal(g0[5], 4, 1), five = Deal(g1[3], 5, 1);
+        Play.Deal(Play.Top, 13, 2);
+        s_LevelCard nine = Play.Deal(g1[4], 9), ace = Play.Deal(g0[3], 14), two = Play.Deal(g0[4], 2), four = Play.Deal(g0[5], 4, 1), five = Play.Deal(g1[3], 5, 1);
         int money = player.data[0].money, mana = player.data[0].mana;
 
         Play.Click(nine);
@@ -166,16 +154,16 @@ public class LevelTests
         Assert.Equal(0, s_Game.instance.combo);
 
         Play.Click(ace);
-        Assert.Same(ace, Top);
+        Assert.Same(ace, Play.Top);
         Play.Click(two);
-        Assert.Same(two, Top);
+        Assert.Same(two, Play.Top);
         Assert.Equal(TCardStatus.Opened, g0[1].status);
-        Deal(g0[1], 3);
+        Play.Deal(g0[1], 3);
         Play.Click(g0[1]);
-        Assert.Same(g0[1], Top);
+        Assert.Same(g0[1], Play.Top);
         Play.Click(four);
         Play.Click(five);
-        Assert.Same(five, Top);
+        Assert.Same(five, Play.Top);
         Assert.Equal(5, s_Game.instance.combo);
         Assert.Equal(0.3f, player.data[0].bonuses[0], 3);
         Play.Frames(60);
@@ -202,7 +190,7 @@ public class LevelTests
         Play.Click(deck.deckTr, 1);
         Play.Point(new Vector3(0, -1.5f, 0));
         Play.Frames(20);
-        Assert.Same(next, Top);
+        Assert.Same(next, Play.Top);
         Assert.Equal(TCardStatus.DeckOpened, next.status);
         Assert.Equal(left - 1, deck.GetCardsLeft());
         Assert.Equal((s_Const.moveTime - 1).ToString(), s_Game.instance.sGui.timeCaption.text);
@@ -225,14 +213,14 @@ public class LevelTests
         Play.Level(1);
         Play.Dealt();
         s_LevelCard[] g0 = s_Game.instance.sLevel.GetComponentsInChildren<s_Group>()[0].cards.ToArray();
-        s_LevelCard pile = Deal(Top, 7), eight = Deal(g0[3], 8), six = Deal(g0[4], 6);
+        s_LevelCard pile = Play.Deal(Play.Top, 7), eight = Play.Deal(g0[3], 8), six = Play.Deal(g0[4], 6);
         Vector3 at = eight.transform.position;
         s_Button undo = s_Game.instance.sGui.undoButton;
         Assert.Equal("1", undo.Text);
 
         Play.Click(eight);
         Play.Click(undo, 60);
-        Assert.Same(pile, Top);
+        Assert.Same(pile, Play.Top);
         Assert.Equal(TCardStatus.Opened, eight.status);
         Assert.Equal(at, eight.transform.position);
         Assert.Equal(0, s_Game.instance.undosLeft);
@@ -240,7 +228,7 @@ public class LevelTests
 
         Play.Click(six);
         Play.Click(undo, 60);
-        Assert.Same(six, Top);
+        Assert.Same(six, Play.Top);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -260,11 +248,11 @@ public class LevelTests
         Play.Point(hand[0].transform.TransformPoint(new Vector3(-0.4f, 0, 0)));
         Play.Click();
         Play.Frames(60);
-        Assert.Same(hand[0], Top);
+        Assert.Same(hand[0], Play.Top);
         Assert.Equal(1, s_Game.instance.sWildCards.GetLastIndex());
-        s_LevelCard any = Deal(OpenCards()[0], 9);
+        s_LevelCard any = Play.Deal(OpenCards()[0], 9);
         Play.Click(any);
-        Assert.Same(any, Top);
+        Assert.Same(any, Play.Top);
         Assert.Equal(new[] { 12 }, s_Player.saveData.data[0].wildCards);
         Assert.Empty(Engine.Exceptions);
     }

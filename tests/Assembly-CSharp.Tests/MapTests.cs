@@ -107,10 +107,7 @@ public class MapTests
         s_Player.SaveMatchedCardGroupMaxCompleted(0, 3, 2);
         s_SaveData.SaveCurrentProfile();
         Play.Level(0);
-        Play.Frames(40);
-        Play.Click();
-        Play.Frames(40);
-        Play.Click();
+        Play.ThroughDialog();
         Play.Dealt();
         Assert.True(s_Tutorial.instance == null);
         Play.ClearLevel();

@@ -30,24 +30,14 @@ public class ObstacleTests
     static s_LevelCard Plain(int number, int suit = 0, s_LevelCard except = null)
     {
         s_LevelCard card = Find(c => c != except && c.cardInfo.kind == TCardKind.None && c.cardInfo.Equals(new TCardInfo(c.cardInfo.suit, c.cardInfo.number)));
-        return Deal(card, number, suit);
+        return Play.Deal(card, number, suit);
     }
-
-    static s_LevelCard Deal(s_LevelCard card, int number, int suit = 0)
-    {
-        card.cardInfo.number = number;
-        card.cardInfo.suit = suit;
-        card.UpdateCard();
-        return card;
-    }
-
-    static s_LevelCard Top { get { return s_Game.instance.sDeck.GetTopCard(); } }
 
     /// <summary>Clicks a card that its obstacle still holds: it stays on the table.</summary>
     static void Refused(s_LevelCard card)
     {
         Play.Click(card);
-        Assert.NotSame(card, Top);
+        Assert.NotSame(card, Play.Top);
         Assert.True(card.gameObject.activeSelf);
     }
 
@@ -55,8 +45,8 @@ public class ObstacleTests
     public void PickedTools_KeyOpensTheLock_WaterPutsOutTheFire()
     {
         Start(3);
-        s_LevelCard locked = Deal(Find(c => c.cardInfo.locked > 0), 8);
-        Deal(Top, 7);
+        s_LevelCard locked = Play.Deal(Find(c => c.cardInfo.locked > 0), 8);
+        Play.Deal(Play.Top, 7);
         Refused(locked);
         Play.Click(Kind(TCardKind.Key));
         Assert.Equal(TPickedObject.Key, s_Cursor.instance.picked);
@@ -64,18 +54,18 @@ public class ObstacleTests
         Assert.Equal(0, locked.cardInfo.locked);
         Assert.Equal(TPickedObject.None, s_Cursor.instance.picked);
         Play.Click(locked);
-        Assert.Same(locked, Top);
+        Assert.Same(locked, Play.Top);
 
         Start(14);
-        s_LevelCard burned = Deal(Find(c => c.cardInfo.burned), 8);
-        Deal(Top, 7);
+        s_LevelCard burned = Play.Deal(Find(c => c.cardInfo.burned), 8);
+        Play.Deal(Play.Top, 7);
         Refused(burned);
         Play.Click(Kind(TCardKind.Water));
         Assert.Equal(TPickedObject.Water, s_Cursor.instance.picked);
         Play.Click(burned);
         Assert.False(burned.cardInfo.burned);
         Play.Click(burned);
-        Assert.Same(burned, Top);
+        Assert.Same(burned, Play.Top);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -85,15 +75,15 @@ public class ObstacleTests
         foreach (int level in new[] { 5, 6 })
         {
             Start(level);
-            s_LevelCard held = Deal(Find(c => c.cardInfo.blocked > 0 || c.cardInfo.tied > 0), 5);
-            s_LevelCard tool = Deal(Kind(level == 5 ? TCardKind.Axe : TCardKind.Scissors), 6);
-            Deal(Top, 7);
+            s_LevelCard held = Play.Deal(Find(c => c.cardInfo.blocked > 0 || c.cardInfo.tied > 0), 5);
+            s_LevelCard tool = Play.Deal(Kind(level == 5 ? TCardKind.Axe : TCardKind.Scissors), 6);
+            Play.Deal(Play.Top, 7);
             Refused(held);
             Play.Click(tool);
-            Assert.Same(tool, Top);
+            Assert.Same(tool, Play.Top);
             Assert.Equal(0, held.cardInfo.blocked + held.cardInfo.tied);
             Play.Click(held);
-            Assert.Same(held, Top);
+            Assert.Same(held, Play.Top);
         }
 
         Start(11);
@@ -110,19 +100,19 @@ public class ObstacleTests
     public void Rules_FrozenCardTakesTwoPlays_ArmourFallsToTheSuitsOfItsShields()
     {
         Start(8);
-        s_LevelCard frozen = Deal(Find(c => c.cardInfo.freezed), 8);
-        Deal(Top, 7);
+        s_LevelCard frozen = Play.Deal(Find(c => c.cardInfo.freezed), 8);
+        Play.Deal(Play.Top, 7);
         Play.Click(frozen);
-        Assert.NotSame(frozen, Top);
-        Assert.Equal(8, Top.cardInfo.number);
+        Assert.NotSame(frozen, Play.Top);
+        Assert.Equal(8, Play.Top.cardInfo.number);
         Assert.False(frozen.cardInfo.freezed);
         Play.Click(Plain(9, 0, frozen));
         Play.Click(frozen);
-        Assert.Same(frozen, Top);
+        Assert.Same(frozen, Play.Top);
 
         Start(23);
-        s_LevelCard armored = Deal(Find(c => c.isArmored()), 8);
-        Deal(Top, 7);
+        s_LevelCard armored = Play.Deal(Find(c => c.isArmored()), 8);
+        Play.Deal(Play.Top, 7);
         Refused(armored);
         Play.Click(Plain(6, 0, armored));
         Assert.False(armored.cardInfo.armor.spades);
@@ -130,7 +120,7 @@ public class ObstacleTests
         Play.Click(Plain(7, 3, armored));
         Assert.False(armored.isArmored());
         Play.Click(armored);
-        Assert.Same(armored, Top);
+        Assert.Same(armored, Play.Top);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -138,8 +128,8 @@ public class ObstacleTests
     public void OverTheTable_BurningTorchKillsTheSpider_ScytheCutsRoots_LampClearsMist()
     {
         Start(40);
-        s_LevelCard wrapped = Deal(Find(c => c.cardInfo.wrapped), 8);
-        Deal(Top, 7);
+        s_LevelCard wrapped = Play.Deal(Find(c => c.cardInfo.wrapped), 8);
+        Play.Deal(Play.Top, 7);
         Refused(wrapped);
         Play.Click(Kind(TCardKind.Torch));
         Play.Click(Kind(TCardKind.Fire));
@@ -148,21 +138,21 @@ public class ObstacleTests
         Assert.False(wrapped.cardInfo.wrapped);
         Assert.False(s_Spider.instance.gameObject.activeSelf);
         Play.Click(wrapped);
-        Assert.Same(wrapped, Top);
+        Assert.Same(wrapped, Play.Top);
 
         Start(80);
-        s_LevelCard rooted = Deal(Find(c => c.cardInfo.rooted > 0), 8);
-        Deal(Top, 7);
+        s_LevelCard rooted = Play.Deal(Find(c => c.cardInfo.rooted > 0), 8);
+        Play.Deal(Play.Top, 7);
         Refused(rooted);
         Play.Click(Kind(TCardKind.Scythe));
         Play.Click(s_Roots.instance, 60);
         Assert.Equal(0, rooted.cardInfo.rooted);
         Play.Click(rooted);
-        Assert.Same(rooted, Top);
+        Assert.Same(rooted, Play.Top);
 
         Start(120, 1);
-        s_LevelCard misted = Deal(Find(c => c.cardInfo.misted > 0), 8);
-        Deal(Top, 7);
+        s_LevelCard misted = Play.Deal(Find(c => c.cardInfo.misted > 0), 8);
+        Play.Deal(Play.Top, 7);
         Refused(misted);
         Play.Click(Kind(TCardKind.Lamp));
         Play.Click(s_Mists.instance.mists[0], 2);
@@ -174,7 +164,7 @@ public class ObstacleTests
         Play.Click(s_Mists.instance.mists[0], 60);
         Assert.Equal(0, misted.cardInfo.misted);
         Play.Click(misted);
-        Assert.Same(misted, Top);
+        Assert.Same(misted, Play.Top);
         Assert.Empty(Engine.Exceptions);
     }
 }

@@ -122,6 +122,27 @@ static class Play
         Until(() => s_Level.instance != null && s_Level.instance.startAnimCardsCount <= 0 && !s_Common.inputIsBlocked && s_Game.instance.updateInput);
     }
 
+    /// <summary>The card on the pile.</summary>
+    public static s_LevelCard Top { get { return s_Game.instance.sDeck.GetTopCard(); } }
+
+    /// <summary>Gives a card the rank and suit that a test needs, as a level's fixed card has them.</summary>
+    public static s_LevelCard Deal(s_LevelCard card, int number, int suit = 0)
+    {
+        card.cardInfo.number = number;
+        card.cardInfo.suit = suit;
+        card.UpdateCard();
+        return card;
+    }
+
+    /// <summary>Clicks through a dialog of two bubbles, each once it has opened.</summary>
+    public static void ThroughDialog()
+    {
+        Frames(40);
+        Click();
+        Frames(40);
+        Click();
+    }
+
     /// <summary>Clears a level of plain cards: gives the cards ranks that follow one another up from the pile's card,
     /// then plays them pyramid by pyramid, open row first, as the covers allow.</summary>
     public static void ClearLevel()

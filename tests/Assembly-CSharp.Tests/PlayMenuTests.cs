@@ -33,14 +33,14 @@ public class PlayMenuTests
     public void Bonuses_EachChargedOneDoesItsWork_AnEmptyOneNothing()
     {
         Start();
-        s_LevelCard top = Top;
+        s_LevelCard top = Play.Top;
         Play.Click(s_Game.instance.sGui.bonuses[0], 60);
-        Assert.Same(top, Top);
+        Assert.Same(top, Play.Top);
         Assert.False(Bonus(0).gameObject.activeInHierarchy);
 
         s_profileData player = Start(true);
         Play.Click(Bonus(0), 90);
-        Assert.Contains(Table, c => c.Clickable && s_Game.instance.CompareCardsNum(c.cardInfo.number, Top.cardInfo.number));
+        Assert.Contains(Table, c => c.Clickable && s_Game.instance.CompareCardsNum(c.cardInfo.number, Play.Top.cardInfo.number));
         Assert.Equal(0, player.data[0].bonuses[0]);
 
         int left = s_Level.instance.GetLevelCardsLeft();

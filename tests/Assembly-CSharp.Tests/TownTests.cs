@@ -146,10 +146,7 @@ public class TownTests
         }
         Play.Until(() => s_Dialog.instance != null);
         Assert.Equal(1, s_Dialog.instance.index);
-        Play.Frames(40);
-        Play.Click();
-        Play.Frames(40);
-        Play.Click();
+        Play.ThroughDialog();
         Play.Until(() => screen.obj.activeSelf && !s_Common.inputIsBlocked);
         Assert.Equal(1, screen.currentStage);
         Assert.Empty(Engine.Exceptions);
@@ -169,10 +166,7 @@ public class TownTests
         Assert.Equal(3, screen.currentStage);
         Play.Click(screen.stages[3].groups[1].buttons[1], 2);
         Play.Until(() => s_Dialog.instance != null);
-        Play.Frames(40);
-        Play.Click();
-        Play.Frames(40);
-        Play.Click();
+        Play.ThroughDialog();
         Play.Until(() => Play.Message != null);
         Assert.Equal(s_TextData.msg_locationComplete.text, Play.Message);
         Assert.True(s_Player.saveData.data[0].locationsCompleted[1]);
