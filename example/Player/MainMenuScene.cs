@@ -112,7 +112,7 @@ namespace Player
             return choose;
         }
 
-        public static s_Options Options()
+        static s_Options Options()
         {
             Panel p = Ui.Panel("Options", 10, 8);
             s_Options options = p.root.AddComponent<s_Options>();
@@ -151,7 +151,7 @@ namespace Player
             return options;
         }
 
-        public static s_BacksPanel BacksPanel()
+        static s_BacksPanel BacksPanel()
         {
             Panel p = Ui.Panel("BacksPanel", 10, 7);
             s_BacksPanel backs = p.root.AddComponent<s_BacksPanel>();
@@ -168,7 +168,7 @@ namespace Player
             return backs;
         }
 
-        public static s_Awards Awards()
+        static s_Awards Awards()
         {
             Panel p = Ui.Panel("Awards", 12, 10);
             s_Awards awards = p.root.AddComponent<s_Awards>();

@@ -92,7 +92,7 @@ namespace Player
         }
 
         /// <summary>Where level i's marker lies on the landscape: along the map in a zigzag, a unit from its neighbours.</summary>
-        public static Vector2 Marker(int level)
+        static Vector2 Marker(int level)
         {
             return new Vector2(level * markerSpacing, -2.2f + 1.2f * (level % 4));
         }

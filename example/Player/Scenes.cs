@@ -141,7 +141,7 @@ namespace Player
             return Ui.Child(parent, name).AddComponent<AudioSource>();
         }
 
-        public static AnimationCurve Curve(params float[] timeValue)
+        static AnimationCurve Curve(params float[] timeValue)
         {
             Keyframe[] keys = new Keyframe[timeValue.Length / 2];
             for (int i = 0; i < keys.Length; i++) keys[i] = new Keyframe(timeValue[2 * i], timeValue[2 * i + 1]);

@@ -115,9 +115,7 @@ public class LevelTests
         s_SaveData.SaveCurrentProfile();
         s_Common.showDialogs = false;
         Play.Level(0);
-        Play.Until(() => s_Tutorial.instance != null);
-        Play.Frames(40);
-        Play.Click(s_Tutorial.instance.skipButton);
+        Play.SkipTutorial();
         Assert.True(s_Tutorial.instance == null);
         Assert.False(s_Player.saveData.tutorial);
 

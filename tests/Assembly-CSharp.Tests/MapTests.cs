@@ -93,9 +93,7 @@ public class MapTests
         Passed(0).tutorial = true;
         s_SaveData.SaveCurrentProfile();
         Play.Map(1);
-        Play.Until(() => s_Tutorial.instance != null);
-        Play.Frames(40);
-        Play.Click(s_Tutorial.instance.skipButton);
+        Play.SkipTutorial();
         Assert.True(s_Tutorial.instance == null);
         Assert.False(s_Player.saveData.tutorial);
 

@@ -143,6 +143,14 @@ static class Play
         Click();
     }
 
+    /// <summary>Waits for the tutorial to open, then clicks its Skip button.</summary>
+    public static void SkipTutorial()
+    {
+        Until(() => s_Tutorial.instance != null);
+        Frames(40);
+        Click(s_Tutorial.instance.skipButton);
+    }
+
     /// <summary>Clears a level of plain cards: gives the cards ranks that follow one another up from the pile's card,
     /// then plays them pyramid by pyramid, open row first, as the covers allow.</summary>
     public static void ClearLevel()
