@@ -106,8 +106,8 @@ namespace Levels
             if (n >= 80)
             {
                 s_LevelCard rooted = Covered(80);
-                rooted.cardInfo.rooted = 1;
-                Tool(TCardKind.Scythe);
+                rooted.cardInfo.rooted = n >= 81 ? 2 : 1;
+                for (int hit = 0; hit < rooted.cardInfo.rooted; hit++) Tool(TCardKind.Scythe);
                 roots = GameObject.Prefab("Roots").AddComponent<s_Roots>();
                 roots.boxCollider2d = roots.gameObject.AddComponent<BoxCollider2D>();
                 roots.boxCollider2d.offset = rooted.transform.position;
@@ -116,13 +116,13 @@ namespace Levels
                 s_Roots_root root0 = Obstacle<s_Roots_root>(roots.rootsTr, rooted);
                 root0.rootRend = root0.baseRend = root0.GetComponent<SpriteRenderer>();
                 root0.sortingGroup = root0.gameObject.AddComponent<SortingGroup>();
-                root0.health = n >= 81 ? 2 : 1;
+                root0.health = rooted.cardInfo.rooted;
             }
             if (n >= 120)
             {
                 s_LevelCard misted = Covered(120);
-                misted.cardInfo.misted = 1;
-                Tool(TCardKind.Lamp);
+                misted.cardInfo.misted = n >= 122 ? 2 : 1;
+                for (int hit = 0; hit < misted.cardInfo.misted; hit++) Tool(TCardKind.Lamp);
                 mists = GameObject.Prefab("Mists").AddComponent<s_Mists>();
                 GameObject mistObj = new GameObject("Mist");
                 mistObj.transform.SetParent(mists.transform, false);
@@ -136,7 +136,7 @@ namespace Levels
                 s_MistCloud cloud = Obstacle<s_MistCloud>(mist.mistTr, misted);
                 cloud.cloudRend = cloud.GetComponent<SpriteRenderer>();
                 cloud.sortingGroup = cloud.gameObject.AddComponent<SortingGroup>();
-                cloud.health = n >= 122 ? 2 : 1;
+                cloud.health = misted.cardInfo.misted;
             }
             return s_levelData.LevelToData(level, spider, roots, mists);
         }

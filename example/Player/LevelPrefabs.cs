@@ -190,7 +190,6 @@ namespace Player
             gui.blinkSuiteCurve = Curve(0, 0, 0.5f, 1, 1, 0);
             for (int i = 0; i < 4; i++)
             {
-                int kind = i;
                 GameObject go = Ui.Child(bottom, "bonus_" + i, 1.5f + 1.4f * i, -4.4f);
                 s_GuiBonus bonus = gui.bonuses[i] = go.AddComponent<s_GuiBonus>();
                 bonus.kind = i;
@@ -199,7 +198,7 @@ namespace Player
                 bonus.suitLightRend = Ui.Image(go.transform, "suitLight");
                 bonus.activeObj = Ui.Child(go.transform, "active");
                 bonus.activeObj.SetActive(false);
-                bonus.activateButton = Ui.Button(bonus.activeObj.transform, "buttonActivate", null, 0, 0, () => gui.BonusButtonClick(kind), 1.2f, 1.2f);
+                bonus.activateButton = Ui.Button(bonus.activeObj.transform, "buttonActivate", null, 0, 0, bonus.Activate, 1.2f, 1.2f);
                 bonus.buyBlock = Ui.Child(go.transform, "buyBlock");
                 bonus.buyButton = Ui.Button(bonus.buyBlock.transform, "buttonBuy", null, 0, 0, gui.ShopButtonClick, 1.2f, 1.2f);
             }

@@ -150,6 +150,17 @@ public class ObstacleTests
         Play.Click(rooted);
         Assert.Same(rooted, Play.Top);
 
+        // a strong root takes a scythe a hit: the card stays rooted until the last one
+        Start(81);
+        rooted = s_Level.instance.GetComponentsInChildren<s_LevelCard>().First(c => c.cardInfo.rooted > 0);
+        Play.Click(Kind(TCardKind.Scythe));
+        Play.Click(s_Roots.instance, 60);
+        Assert.Equal(1, rooted.cardInfo.rooted);
+        Play.Click(Kind(TCardKind.Scythe));
+        Play.Click(s_Roots.instance, 60);
+        Assert.Equal(0, rooted.cardInfo.rooted);
+        Assert.Empty(s_Roots.instance.GetComponentsInChildren<s_Roots_root>());
+
         Start(120, 1);
         s_LevelCard misted = Play.Deal(Find(c => c.cardInfo.misted > 0), 8);
         Play.Deal(Play.Top, 7);

@@ -42,6 +42,7 @@ public class PlayMenuTests
         Play.Click(Bonus(0), 90);
         Assert.Contains(Table, c => c.Clickable && s_Game.instance.CompareCardsNum(c.cardInfo.number, Play.Top.cardInfo.number));
         Assert.Equal(0, player.data[0].bonuses[0]);
+        Assert.False(s_Game.instance.sGui.bonuses[0].IsActive);
 
         int left = s_Level.instance.GetLevelCardsLeft();
         Play.Click(Bonus(1), 120);
@@ -54,6 +55,7 @@ public class PlayMenuTests
         string[] after = shuffled.Select(c => c.cardInfo.number + "/" + c.cardInfo.suit).ToArray();
         Assert.NotEqual(before, after);
         Assert.Equal(before.OrderBy(x => x), after.OrderBy(x => x));
+        Assert.False(s_Game.instance.sGui.bonuses[2].IsActive);
 
         Play.Click(Bonus(3), 2);
         Assert.Equal(TPickedObject.Asteroid, s_Cursor.instance.picked);
