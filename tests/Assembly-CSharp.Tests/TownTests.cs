@@ -139,6 +139,22 @@ public class TownTests
         Assert.True(building.completedObj.activeSelf);
         Assert.Equal(1, s_SaveData.LoadProfileData(s_Player.saveData.fileName, false).data[0].buildings[0][0][0]);
         Play.Until(() => !s_Common.inputIsBlocked);
+        s_BuildGroup group = screen.stages[0].groups[1];
+        group.buttons = new[] { group.buttons[0], group.buttons[1], null };
+        Assert.Equal(4, screen.GetLowestBuildingPrice());
+
+        // a mask build whose fade objects hold empty slots still builds
+        s_Building faded = screen.stages[0].groups[0].buttons[1].buildingTarget;
+        s_BuildEffect fx = faded.buildEffect;
+        fx.buildType = TBuildType.Fade;
+        fx.fxs = new ParticleSystem[0];
+        fx.sArrayFromImg = fx.gameObject.AddComponent<s_ArrayFromImage>();
+        fx.sArrayFromImg.texture = new Texture2D(4, 4);
+        fx.maskImage = Sprite.Create(fx.sArrayFromImg.texture, new Rect(0, 0, 4, 4), Vector2.zero, 100);
+        fx.sCropedTex = global::Player.Ui.Image(fx.transform, "mask").gameObject.AddComponent<s_CropedTexture>();
+        fx.dispTr = fx.sCropedTex.transform;
+        faded.fadeInObjects = new[] { null, faded.completedObj.AddComponent<s_BuildingFadeObject>() };
+        faded.fadeOutObjects = new[] { null, faded.buildingObj.AddComponent<s_BuildingFadeObject>() };
         foreach (s_BuildButton button in new[] { screen.stages[0].groups[0].buttons[1], screen.stages[0].groups[1].buttons[0], screen.stages[0].groups[1].buttons[1] })
         {
             Play.Click(button, 2);
@@ -149,6 +165,7 @@ public class TownTests
         Play.ThroughDialog();
         Play.Until(() => screen.obj.activeSelf && !s_Common.inputIsBlocked);
         Assert.Equal(1, screen.currentStage);
+        Assert.True(faded.completedObj.activeSelf);
         Assert.Empty(Engine.Exceptions);
     }
 

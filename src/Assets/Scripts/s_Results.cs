@@ -318,7 +318,7 @@ public class s_Results : MonoBehaviour
 		Transform tr = this.panelTr;
 		Vector3 vA = tr.position;
 		Vector3 vC = new Vector3(vA.x, -10f, tr.position.z);
-		Vector3 vB = new Vector3((vA.x + vC.x) / 2f, vA.x + 2f, 0f);
+		Vector3 vB = new Vector3((vA.x + vC.x) / 2f, vA.y + 2f, vA.z);
 
 		yield return new WaitForSeconds(0.2f);
 

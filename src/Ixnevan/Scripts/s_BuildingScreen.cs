@@ -274,7 +274,7 @@ public class s_BuildingScreen : MonoBehaviour
 		Vector3 pointB2 = pointC2 + new Vector3(0f, -0.2f, 0f);
 		Vector3 pointA3 = arrowPanelTr.localPosition;
 		Vector3 pointC3 = arrowsPanelStartPos;
-		Vector3 pointB3 = pointC + new Vector3(0f, 0.25f, 0f);
+		Vector3 pointB3 = pointC3 + new Vector3(0f, 0.25f, 0f);
 
 		float time = 0f;
 		while (time < 1f) {

@@ -10,7 +10,7 @@ public class s_BuildGroup : MonoBehaviour {
 	public int GetLowestBuildingPrice() {
 		int prevPrice = 99999;
 		for(int i = 0, size = buttons.Length; i < size; i++) {
-			if (!buttons[i].completed) {
+			if ((buttons[i] != null) && (!buttons[i].completed)) {
 				int newPrice = buttons[i].price;
 				if (newPrice < prevPrice) {
 					prevPrice = newPrice;

@@ -142,7 +142,7 @@ public class s_BuildEffect : MonoBehaviour {
                     spreading = 1;
                 }
                 for (int j = 0, tCount = tC / spreading; j < tCount; j++) {
-                    int it = Random.Range(0, sArrayFromImg.map[tY].Length - 1);
+                    int it = Random.Range(0, sArrayFromImg.map[tY].Length);
                     float posX = sArrayFromImg.map[tY][it] * pixelSize * zoom + offset.x;
                     float posY = (tY     ) * pixelSize * zoom + offset.y;
 
@@ -162,6 +162,7 @@ public class s_BuildEffect : MonoBehaviour {
                 int count = fadeInSprites.Length;
                 for (int i = 0; i < count; i++)
                 {
+                    if (fadeInObjects[i] == null) { continue; }
                     float koeff = t;
                     koeff = F.TranslatePointToInterval(t, new TLineF(fadeInObjects[i].startFading, 1), new TLineF(0, 1));
                     if (t < fadeInObjects[i].startFading) {
@@ -184,7 +185,7 @@ public class s_BuildEffect : MonoBehaviour {
 				for (int i = 0; i < count; i++)
 				{
 
-                    if (fadeOutObjects[i].doFadeAnimation)
+                    if (fadeOutObjects[i] != null && fadeOutObjects[i].doFadeAnimation)
                     {
                         fadeOutSprites[i].color = new Color(
                             fadeOutStartCol[i].r,
