@@ -763,6 +763,7 @@ public class s_TutorialObject : MonoBehaviour
         float animSpeed = 1.2f;
         float t = 0f;
         Color shadowCol = shadowRend.color;
+        Vector3 panelScale = panelTr.localScale;
 
         while (t < 1f)
         {
@@ -773,7 +774,7 @@ public class s_TutorialObject : MonoBehaviour
             float s = 0.8f + k * 0.2f;
 
             sAlpha.Alpha = k;
-            panelTr.localScale = new Vector3(s, s, 1f);
+            panelTr.localScale = new Vector3(panelScale.x * s, panelScale.y * s, 1f);
 
             shadowRend.color = new Color(shadowCol.r, shadowCol.g, shadowCol.b, shadowCol.a * k);
             yield return new WaitForEndOfFrame();

@@ -152,8 +152,8 @@ static class Play
     }
 
     /// <summary>Clears a level of plain cards: gives the cards ranks that follow one another up from the pile's card,
-    /// then plays them pyramid by pyramid, open row first, as the covers allow.</summary>
-    public static void ClearLevel()
+    /// then plays them pyramid by pyramid, open row first, as the covers allow, all but the given number of last ones.</summary>
+    public static void ClearLevel(int leave = 0)
     {
         int rank = s_Game.instance.sDeck.GetTopCard().cardInfo.number;
         List<s_LevelCard> order = new List<s_LevelCard>();
@@ -165,7 +165,7 @@ static class Play
             card.cardInfo.number = rank;
             card.UpdateCard();
         }
-        foreach (s_LevelCard card in order) Click(card, 12);
+        for (int i = 0; i < order.Count - leave; i++) Click(order[i], 12);
     }
 
     /// <summary>Moves the mouse over the object (the centre of its collider, if it has one).</summary>

@@ -45,7 +45,10 @@ public class PlayMenuTests
         Assert.False(s_Game.instance.sGui.bonuses[0].IsActive);
 
         int left = s_Level.instance.GetLevelCardsLeft();
-        Play.Click(Bonus(1), 120);
+        Play.Click(Bonus(1), 0);
+        Play.Until(() => Object.FindObjectsOfType<s_ChainLightning>().Length == 2);
+        Assert.False(s_Game.instance.updateInput);
+        Play.Frames(120);
         Assert.Equal(left - 3, s_Level.instance.GetLevelCardsLeft());
         Assert.False(s_Game.instance.sGui.bonuses[1].IsActive);
 
@@ -63,6 +66,15 @@ public class PlayMenuTests
         Play.Click(target, 90);
         Assert.False(target.gameObject.activeSelf);
         Assert.Equal(0, player.data[0].bonuses[3]);
+
+        // the asteroid on one of the last two cards leaves the end of the table, and its combo, to the last one
+        Start(true);
+        Play.ClearLevel(2);
+        float multiplier = s_Game.instance.multiplier;
+        Play.Click(Bonus(3), 2);
+        Play.Click(s_Level.instance.GetComponentsInChildren<s_Group>()[3].cards[1], 90);
+        Assert.Equal(1, s_Level.instance.GetLevelCardsLeft());
+        Assert.Equal(multiplier, s_Game.instance.multiplier);
         Assert.Empty(Engine.Exceptions);
     }
 

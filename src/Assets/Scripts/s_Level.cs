@@ -138,9 +138,9 @@ public class s_Level : MonoBehaviour {
             }
         }
 
-        var deckCardInfo = randomCardsInfo[currentRandomIndex];
+        var deckCardInfo = randomCardsInfo[currentRandomIndex % randomCardsInfo.Count];
         deckCardInfo.kind = TCardKind.Default;
-        randomCardsInfo[currentRandomIndex] = deckCardInfo;
+        randomCardsInfo[currentRandomIndex % randomCardsInfo.Count] = deckCardInfo;
 
         var deckCardsCount = cardsCount - currentRandomIndex;
         if (deckCardsCount > 0) {
@@ -771,7 +771,7 @@ public class s_Level : MonoBehaviour {
     }
 
     public int GetRandomProperNum() {
-        int number = UnityEngine.Random.Range(2, 14);
+        int number = UnityEngine.Random.Range(2, 15);
 
         List<s_LevelCard> tOpenedCards = GetOpenedSimpleCards(null);
         F.Shuffle(ref tOpenedCards);

@@ -196,6 +196,8 @@ public class s_Roots : MonoBehaviour
 	public IEnumerator IStartAnim( float iDelay ) {
 		isAnimating = true;
 
+		yield return new WaitForSeconds (iDelay);
+
 		s_Audio.instance.PlaySfx (s_Audio.instance.sfx.sfx_rootsStart);
 
 		bool cardRootsAnimFlag = false;

@@ -922,7 +922,7 @@ public class s_LevelCard : s_Card
         }
 
         s_Game.instance.sUndo.DecreaseByKind(cardInfo.kind);
-        Match(false, true, false);
+        Match(true, true, false);
 
         float t = 0;
         while (t < 1)
@@ -1612,7 +1612,7 @@ public class s_LevelCard : s_Card
 
         float rndY = Random.Range(5f, 7);
 
-        Vector3 vB = new Vector3((vA.x + vC.x) / 2, vA.x + rndY, 0);
+        Vector3 vB = new Vector3((vA.x + vC.x) / 2, vA.y + rndY, 0);
 
         float d = 0;
         while (d < iDelay)

@@ -67,7 +67,10 @@ public class s_MistCloud : MonoBehaviour
         {
             StopCoroutine(animCoroutine);
         }
-        animCoroutine = StartCoroutine(IKillAnim());
+        if (gameObject.activeSelf)
+        {
+            animCoroutine = StartCoroutine(IKillAnim());
+        }
     }
 
 

@@ -18,7 +18,7 @@ public class s_Mists : MonoBehaviour
 			int cnt = instance.mists.Length;
 			for(int i = 0; i < cnt; i++)
 			{			
-				if(instance.mists[i] != null && instance.mists[i].isAnimating)
+				if(instance.mists[i] != null && (instance.isAnimating || instance.mists[i].isAnimating))
 				{
 					return true;
 				}
@@ -217,6 +217,7 @@ public class s_Mists : MonoBehaviour
     public IEnumerator IStartAnim(float iDelay)
     {
         isAnimating = true;
+        yield return new WaitForSeconds(iDelay);
         s_Audio.instance.PlaySfx(s_Audio.instance.sfx.sfx_mistStart);
         bool cardMistAnimFlag = false;
 

@@ -79,6 +79,7 @@ public class s_ChainLightning : MonoBehaviour {
         }
 
         index++;
+        s_Game.instance.updateInput = true;
         if (index < count) {
             GameObject lObj = (GameObject) GameObject.Instantiate(s_Prefabs.instance.pEffects.pChainLightning, transform.position, Quaternion.identity);
             lObj.transform.parent = transform.parent;
@@ -88,8 +89,6 @@ public class s_ChainLightning : MonoBehaviour {
         }
 
         anim.Play("chainLightning_fadeout");
-
-        s_Game.instance.updateInput = true;
     }
 
     private void CreateExplosion(s_LevelCard iCard) {
