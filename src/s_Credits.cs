@@ -55,7 +55,10 @@ public class s_Credits : MonoBehaviour
     public void Close()
     {
         isAnimating = false;
-        s_MainMenu.instance.updateInput = true;
+        if (s_MainMenu.instance != null)
+        {
+            s_MainMenu.instance.updateInput = true;
+        }
         creditsObj.SetActive(false);
         gameObject.SetActive(false);
     }

@@ -14,6 +14,8 @@ public class s_Fade : MonoBehaviour
 		DontDestroyOnLoad(go);
 		s_Fade fade = go.AddComponent<s_Fade>();
 		fade.rend = go.AddComponent<SpriteRenderer>();
+		fade.rend.sprite = Sprite.Create(Texture2D.whiteTexture, new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f), 4);
+		go.transform.localScale = new Vector3(100, 100, 1);
 		fade.rend.color = new Color(0, 0, 0, 0);
 		fade.rend.sortingOrder = short.MaxValue;
 		s_Common.inputIsBlocked = true;

@@ -256,6 +256,7 @@ public class s_MusicAndAmbience : MonoBehaviour
 		if(count>1)
 		   iAudio.clip = musicClips[musicIndex];
 		iAudio.Play();
+		isWaitinfForTrackEnd = false;
 
 		StartCoroutine(WaitForEndOfTrack(iAudio));
 	}

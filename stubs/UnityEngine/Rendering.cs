@@ -54,6 +54,8 @@ namespace UnityEngine
         Color[] pixels;
         public Texture2D(int width, int height) { Resize(width, height); }
         public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
+        /// <summary>A new 4x4 white texture.</summary>
+        public static Texture2D whiteTexture { get { Texture2D t = new Texture2D(4, 4); for (int i = 0; i < t.pixels.Length; i++) t.pixels[i] = Color.white; return t; } }
         void Resize(int w, int h) { width = w; height = h; pixels = new Color[w * h]; }
         public Color GetPixel(int x, int y)
         {

@@ -55,6 +55,10 @@ public class BootTests
         caption.AssignText(s_TextData.mm_welcomeMessage_0, string.Format(s_TextData.mm_welcomeMessage_0.text, "Ann"));
         Assert.Equal("Welcome, Ann!", caption.text);
         Assert.Equal(TMPro.TextAlignmentOptions.Center, caption.txt.alignment);
+
+        // a comment between the sections of a text file is passed over
+        s_TextData.LoadTextsFrom("<?xml version=\"1.0\"?>\n<Texts><!-- menu --><MainMenu mm_buttonPlay=\"Start\"/></Texts>", "<?xml version=\"1.0\"?>\n<Params><MainMenu/></Params>");
+        Assert.Equal("Start", s_TextData.mm_buttonPlay.text);
     }
 
     [Fact]
@@ -83,5 +87,20 @@ public class BootTests
         s_Audio.instance.Pause(false);
         Assert.True(click.isPlaying);
         Assert.False(music.lowPassMusic.enabled);
+
+        // a playlist goes on to its next track, and a fade-out there keeps that track for the scene's return
+        GameObject go = new GameObject("playlist");
+        go.SetActive(false);
+        s_MusicAndAmbience list = go.AddComponent<s_MusicAndAmbience>();
+        list.music = go.AddComponent<AudioSource>();
+        list.ambience = go.AddComponent<AudioSource>();
+        list.musicClips = new[] { AudioClip.Create("first", 44100 * 2, 2, 44100, false), AudioClip.Create("second", 44100 * 60, 2, 44100, false) };
+        list.music.clip = list.musicClips[0];
+        go.SetActive(true);
+        Play.Frames(30 * 8);
+        Assert.Same(list.musicClips[1], list.music.clip);
+        list.FadeOut();
+        list.StartPlaying();
+        Assert.Same(list.musicClips[1], list.music.clip);
     }
 }

@@ -337,6 +337,10 @@ public class s_TextData : MonoBehaviour {
 		for (int i = 0; i < textCount; i++)
 		{
 			var iNode_txt = textRoot.ChildNodes[i];
+			if (iNode_txt.NodeType == XmlNodeType.Comment)
+			{
+				continue;
+			}
 			var iNode_prms = prmsRoot.SelectSingleNode(iNode_txt.Name);
 
 			// words

@@ -73,10 +73,10 @@ public class s_VerticalTrackBar : MonoBehaviour
 		trDrag.position = new Vector3 (trDrag.position.x, pos.y, trDrag.position.z);
 		Vector3 v = trDrag.localPosition;
 		if (v.y < dragRange.Min) {
-			trDrag.localPosition = new Vector3 (trDrag.localPosition.x, dragRange.Min,trDrag.position.z);
+			trDrag.localPosition = new Vector3 (trDrag.localPosition.x, dragRange.Min,trDrag.localPosition.z);
 		} else {
 			if (v.y > dragRange.Max) {
-				trDrag.localPosition = new Vector3 (trDrag.localPosition.x, dragRange.Max,trDrag.position.z);
+				trDrag.localPosition = new Vector3 (trDrag.localPosition.x, dragRange.Max,trDrag.localPosition.z);
 			}
 		}
 		UpdateDrag ();

@@ -28,6 +28,8 @@ public class winWallpaper : MonoBehaviour
         Image img = Image.FromStream(s);
         string tempPath = Path.Combine(Path.GetTempPath(), "wallpaper.bmp");
         img.Save(tempPath, ImageFormat.Bmp);
+        img.Dispose();
+        s.Dispose();
         SetStyle(style);
         SystemParametersInfo(SPI_SETDESKWALLPAPER, 0, tempPath, SPIF_UPDATEINIFILE | SPIF_SENDWININICHANGE);      
     }
@@ -94,5 +96,6 @@ public class winWallpaper : MonoBehaviour
             key.SetValue(@"WallpaperStyle", 0.ToString());
             key.SetValue(@"TileWallpaper", 0.ToString());
         }
+        key.Close();
     }
 }

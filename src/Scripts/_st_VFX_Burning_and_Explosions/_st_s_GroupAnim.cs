@@ -49,7 +49,7 @@ public class s_GroupAnim : MonoBehaviour {
 		if (count > 0)
 		{
 
-			if (automate)
+			if (automate || onlyTargetedObjects)
 			{
 				tRs = new Transform[count];
 				for (int i = 0; i < count; i++)
@@ -102,7 +102,7 @@ public class s_GroupAnim : MonoBehaviour {
 		if (rotateTimes[ind] >= 6.283185f) {rotateTimes[ind] = 0f;}
 		float cos = Mathf.Sin(rotateTimes[ind]);
 		if (doRotate) {
-			tRs[ind].localRotation = Quaternion.Euler(startRotations[ind].x+tRs[ind].rotation.x, startRotations[ind].y+tRs[ind].rotation.y, startRotations[ind].z+cos*rotateRanges[ind]);
+			tRs[ind].localRotation = Quaternion.Euler(startRotations[ind].x, startRotations[ind].y, startRotations[ind].z+cos*rotateRanges[ind]);
 		}
 
 		moveTimes[ind] += Time.deltaTime * moveSpeeds[ind];

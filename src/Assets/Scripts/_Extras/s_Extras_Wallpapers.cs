@@ -8,7 +8,7 @@ public class s_Extras_Wallpapers : MonoBehaviour {
 	/// <summary>Рендеры обоев на панели</summary>
 	public SpriteRenderer[] wallpapersRends;
 	/// <summary>Загружены ли данные обои из внешнего файла</summary>
-	static bool[] isLoaded;
+	bool[] isLoaded;
 	/// <summary>Альфа</summary>
 	public s_Alpha sAlpha;
 	/// <summary>Трансформ</summary>
