@@ -631,7 +631,6 @@ public class s_Card : MonoBehaviour
         if (rootedRend != null)
         {
             Transform rootedTr = rootedRend.GetComponent<Transform>();
-            Vector3 s = rootedTr.localScale;
             float t = 1;
             while (t > 0.0f)
             {
@@ -685,8 +684,6 @@ public class s_Card : MonoBehaviour
         {
             Transform mistTr_front = mistRend_front.GetComponent<Transform>();
             Transform mistTr_back = mistRend_back.GetComponent<Transform>();
-            Vector3 s_front = mistTr_front.localScale;
-            Vector3 s_back = mistTr_back.localScale;
 
             float t = 1;
             while (t > 0)

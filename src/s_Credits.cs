@@ -71,36 +71,36 @@ public class s_Credits : MonoBehaviour
             int i = 0;
             for (int cnt = s_TextData.credits.Count; i < cnt; i++)
             {
-                GameObject pFirstTitle; 
-                pFirstTitle = Instantiate(pTitle) as GameObject;
-                pFirstTitle.name = "title";
-                Transform trFirstTitle = pFirstTitle.transform;
-                trFirstTitle.parent = sTr;
-                s_Caption capFirstTitle = pFirstTitle.GetComponent<s_Caption>();
-                capFirstTitle.text = s_TextData.credits[i].title;
-                capFirstTitle.ForceMeshUpdate();
+                GameObject titleObj; 
+                titleObj = Instantiate(pTitle);
+                titleObj.name = "title";
+                Transform titleTr = titleObj.transform;
+                titleTr.parent = sTr;
+                s_Caption titleCaption = titleObj.GetComponent<s_Caption>();
+                titleCaption.text = s_TextData.credits[i].title;
+                titleCaption.ForceMeshUpdate();
                 offSet += leadingName + leadingTitle;
-                trFirstTitle.localPosition = new Vector3(0.0f, startY - offSet, 0.0f);
-                trList.Add(trFirstTitle);
-                trText.Add(capFirstTitle);
+                titleTr.localPosition = new Vector3(0.0f, startY - offSet, 0.0f);
+                trList.Add(titleTr);
+                trText.Add(titleCaption);
                 strCount++;
 
                 List<string> names = s_TextData.credits[i].names;
                 int j = 0;
-                for (int cnt_1 = names.Count; j < cnt_1; j++)
+                for (int namesCount = names.Count; j < namesCount; j++)
                 {
-                    GameObject pName1;
-                    pName1 = Instantiate(pName) as GameObject;
-                    pName1.name = "name";
-                    Transform trName1 = pName1.transform;
-                    trName1.parent = sTr;
-                    s_Caption capName1 = pName1.GetComponent<s_Caption>();
-                    capName1.text = names[j];
-                    capName1.ForceMeshUpdate();
+                    GameObject nameObj;
+                    nameObj = Instantiate(pName);
+                    nameObj.name = "name";
+                    Transform nameTr = nameObj.transform;
+                    nameTr.parent = sTr;
+                    s_Caption nameCaption = nameObj.GetComponent<s_Caption>();
+                    nameCaption.text = names[j];
+                    nameCaption.ForceMeshUpdate();
                     offSet += leadingName;
-                    trName1.localPosition = new Vector3(0.0f, startY - offSet, 0.0f);
-                    trList.Add(trName1);
-                    trText.Add(capName1);
+                    nameTr.localPosition = new Vector3(0.0f, startY - offSet, 0.0f);
+                    trList.Add(nameTr);
+                    trText.Add(nameCaption);
                     strCount++;
                 }
                 offSet += leadingBlock;

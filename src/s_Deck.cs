@@ -23,7 +23,7 @@ public class s_Deck : MonoBehaviour {
 
     public void CreateCard(TCardInfo iCardInfo, int iZ) {
         s_Prefabs pr = s_Prefabs.instance;
-        GameObject go = Instantiate(pr.pDeckCard, deckTr.position, Quaternion.identity) as GameObject;
+        GameObject go = Instantiate(pr.pDeckCard, deckTr.position, Quaternion.identity);
         s_LevelCard card = go.GetComponent<s_LevelCard>();
         go.transform.parent = deckTr;
         float delta = -0.5f;
@@ -57,7 +57,6 @@ public class s_Deck : MonoBehaviour {
 
     public s_LevelCard GetFirstDeckCard() {
         s_LevelCard res = null;
-        int count = deckCards.Count;
         if (deckCards.Count > 0) {
             res = deckCards[0];
         }

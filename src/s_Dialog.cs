@@ -125,7 +125,7 @@ public class s_Dialog : MonoBehaviour
 	public static void OpenDialogPrefab(s_Dialog iObject, bool iCompletedLocationAfterAnim)
 	{
 		Vector3 vec = new Vector3(0f, 0f, 0f);
-		GameObject go = Instantiate(iObject.gameObject, vec, Quaternion.identity) as GameObject;
+		GameObject go = Instantiate(iObject.gameObject, vec, Quaternion.identity);
 		s_Dialog sDialog = go.GetComponent<s_Dialog>();
 		sDialog.completedLocationAfterAnim = iCompletedLocationAfterAnim;
 		sDialog.Open();

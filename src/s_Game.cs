@@ -58,7 +58,7 @@ public class s_Game : MonoBehaviour {
     public static void RecreateGameObject() {
         doLoad = true;
         s_Game sGame = instance;
-        GameObject go = Instantiate(s_Prefabs.instance.pGame, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+        GameObject go = Instantiate(s_Prefabs.instance.pGame, new Vector3(0, 0, 0), Quaternion.identity);
         go.name = "Game";
         if (sGame != null) {
             Destroy(sGame.gameObject);

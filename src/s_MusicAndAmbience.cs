@@ -39,7 +39,7 @@ public class s_MusicAndAmbience : MonoBehaviour
 
 	public int musicIndex;
 	private bool canUpdate;
-	private bool isWaitinfForTrackEnd;
+	private bool isWaitingForTrackEnd;
 	private bool onlyAmbience;
 
 	static List<TSavedMusic> savedMusic = new List<TSavedMusic>();
@@ -89,7 +89,7 @@ public class s_MusicAndAmbience : MonoBehaviour
 			t1.scene = scene;
 			t1.index = instance.musicIndex;
 			
-			if(instance.isWaitinfForTrackEnd)
+			if(instance.isWaitingForTrackEnd)
 			{
 				t1.index ++;
 				if(t1.index >= instance.count)
@@ -241,7 +241,7 @@ public class s_MusicAndAmbience : MonoBehaviour
 		while(iAudio.time < iAudio.clip.length-1f)
 			yield return null;
 		
-		isWaitinfForTrackEnd = true;
+		isWaitingForTrackEnd = true;
 		
 		//pause
 		yield return new WaitForSeconds(1f);
@@ -256,7 +256,7 @@ public class s_MusicAndAmbience : MonoBehaviour
 		if(count>1)
 		   iAudio.clip = musicClips[musicIndex];
 		iAudio.Play();
-		isWaitinfForTrackEnd = false;
+		isWaitingForTrackEnd = false;
 
 		StartCoroutine(WaitForEndOfTrack(iAudio));
 	}

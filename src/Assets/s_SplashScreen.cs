@@ -33,7 +33,7 @@ public class s_SplashScreen : MonoBehaviour
         }
         else
         {
-            PlayVelleDorGD();
+            PlayCydatecLogo();
         }
     }
 
@@ -49,16 +49,16 @@ public class s_SplashScreen : MonoBehaviour
             }
             else
             {
-                PlayVelleDorGD();
+                PlayCydatecLogo();
             }
         }
         else
         {
-            PlayVelleDorGD();
+            PlayCydatecLogo();
         }
     }
 
-    void PlayVelleDorGD()
+    void PlayCydatecLogo()
     {
         logoObj.SetActive(false);
         cydatecObj.SetActive(true);

@@ -166,7 +166,7 @@ public class s_Tutorial : MonoBehaviour
 
     public static void OpenTutorialPrefab(s_Tutorial iObject)
     {
-        GameObject tutObj = Instantiate(iObject.gameObject, new Vector3(0f, 0f, 0f), Quaternion.identity) as GameObject;
+        GameObject tutObj = Instantiate(iObject.gameObject, new Vector3(0f, 0f, 0f), Quaternion.identity);
         s_Tutorial tut = tutObj.GetComponent<s_Tutorial>();
         tut.Open();
     }

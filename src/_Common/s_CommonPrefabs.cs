@@ -12,7 +12,7 @@ public class s_CommonPrefabs : MonoBehaviour
 	public s_Button[] buttonTemplates = new s_Button[0];
 
 	// шаблон кнопки по номеру (null - нет такого)
-	public s_Button GetButtonIndex(int iTemplate)
+	public s_Button GetButtonTemplate(int iTemplate)
 	{
 		foreach (s_Button button in buttonTemplates)
 		{

@@ -54,7 +54,7 @@ public class s_mapCheats : MonoBehaviour
 				s_Player.saveData.data[s_Player.saveData.difficulty].levels[i] = 1;
 		}
 		
-		s_Fade.ChangeScene("Map", 1.5f, true);
+		s_Fade.ChangeScene("Map", s_Const.fadeMiddle, true);
 		s_SaveData.SaveCurrentProfile();
 	}
 	

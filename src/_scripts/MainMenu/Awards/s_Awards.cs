@@ -292,7 +292,7 @@ public class s_Awards : MonoBehaviour {
 
 	public static void NewAward(GameObject prefab, int iAward, int iMedal) {
 		s_Common.isNewAwardNow = true;
-		GameObject go = Instantiate(prefab, s_Const.newAwardPosition, Quaternion.identity) as GameObject;
+		GameObject go = Instantiate(prefab, s_Const.newAwardPosition, Quaternion.identity);
 		go.name = "NewAward";
 		s_awardNew newAwardPanel = go.GetComponent<s_awardNew>();
 		string value = values[iAward,iMedal-1].ToString();

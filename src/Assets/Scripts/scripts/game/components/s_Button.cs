@@ -139,7 +139,7 @@ public class s_Button : MonoBehaviour
 	
 	void AssignTemplate(int iTemplate)
 	{
-		s_Button sButton = s_Common.instance.sCommonPrefabs.GetButtonIndex(iTemplate);
+		s_Button sButton = s_Common.instance.sCommonPrefabs.GetButtonTemplate(iTemplate);
 		if (sButton != null)
 		{
 			pEnabledSprite = sButton.pEnabledSprite;
