@@ -178,7 +178,7 @@ public class s_Level : MonoBehaviour {
         #region Wild cards
         var playerWildCardsCount = s_Player.saveData.data[s_Player.saveData.difficulty].wildCards.Count;
         for (int i = 0; i < playerWildCardsCount; i++) {
-            if (i < 7) {
+            if (i < s_Const.wildCardsMax) {
                 var number = s_Player.saveData.data[s_Player.saveData.difficulty].wildCards[i];
                 s_Game.instance.sWildCards.CreateCard(new TCardInfo(0, number, TCardKind.Wild), i);
             }
@@ -494,7 +494,7 @@ public class s_Level : MonoBehaviour {
     }
 
     public void AttackWallCards(s_LevelCard hummerCard) {
-        GameObject tImpulse = (GameObject)Instantiate(s_Prefabs.instance.pEffects.pHummerImpulse, hummerCard.transform.position, Quaternion.identity);
+        GameObject tImpulse = Instantiate(s_Prefabs.instance.pEffects.pHummerImpulse, hummerCard.transform.position, Quaternion.identity);
         tImpulse.GetComponent<s_HummerImpulse>().StartImpulse();
     }
 
@@ -643,8 +643,8 @@ public class s_Level : MonoBehaviour {
             for (int j = 0; j < groups[i].cards.Count; j++) {
                 s_LevelCard lCard = groups[i].cards[j];
                 if (lCard.cardInfo.misted > 0) {
-                    TUndoMistedCard lTUndoTied = new TUndoMistedCard(i, lCard.indexInGroup, lCard.cardInfo.misted);
-                    lResault.Add(lTUndoTied);
+                    TUndoMistedCard lTUndoMistedCard = new TUndoMistedCard(i, lCard.indexInGroup, lCard.cardInfo.misted);
+                    lResault.Add(lTUndoMistedCard);
                 }
             }
         }
@@ -989,7 +989,7 @@ public class s_Level : MonoBehaviour {
         s_Roots.LoadFromData(iData);
 
         for (int i = 0; i < iData.cards.Length; i++) {
-            GameObject tGroup = (GameObject)Instantiate(prefabs.pGroup, new Vector3(0, 0, 0), Quaternion.identity);
+            GameObject tGroup = Instantiate(prefabs.pGroup, new Vector3(0, 0, 0), Quaternion.identity);
             Transform tGroupTr = tGroup.transform;
             tGroupTr.name = "group_" + i;
             tGroupTr.parent = tr;
@@ -997,7 +997,7 @@ public class s_Level : MonoBehaviour {
             s_LevelCard[] tCardsArr = new s_LevelCard[tCardsLength];
             for (int j = 0; j < tCardsLength; j++) {
                 s_cardData tCardData = iData.cards[i][j];
-                GameObject tCard = (GameObject)Instantiate(prefabs.pLevelCard, tCardData.position.vector, Quaternion.identity);
+                GameObject tCard = Instantiate(prefabs.pLevelCard, tCardData.position.vector, Quaternion.identity);
                 Transform tCardTr = tCard.transform;
 
                 if (s_Common.editorMode) {
@@ -1103,7 +1103,6 @@ public class s_Level : MonoBehaviour {
             }
         }
 
-        int lObjectsCount = lObjects.Count;
         foreach (GameObject g in lObjects) {
             DestroyImmediate(g);
         }

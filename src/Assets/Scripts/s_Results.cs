@@ -87,11 +87,11 @@ public class s_Results : MonoBehaviour
 		{
 			cardsCount += game.sDeck.GetCardsLeft();
 		}
-		int cardsCoins = Mathf.RoundToInt((float)cardsCount * game.multiplier);
+		int cardsCoins = Mathf.RoundToInt(cardsCount * game.multiplier);
 		this.captionCards_value.text = string.Format("{0} x {1} = {2}", cardsCount, game.multiplier.ToString("N1"), cardsCoins);
 		s_Player.saveData.data[s_Player.saveData.difficulty].money += cardsCoins;
 		s_Player.saveData.data[s_Player.saveData.difficulty].coinsCollected += cardsCoins;
-		if (s_Level.instance.level >= 40 && s_Game.instance.deckUsing < s_Player.saveData.minDeckUsing)
+		if (s_Level.instance.level >= s_Player.levelsInLocation && s_Game.instance.deckUsing < s_Player.saveData.minDeckUsing)
 		{
 			s_Player.saveData.minDeckUsing = s_Game.instance.deckUsing;
 		}
@@ -158,7 +158,7 @@ public class s_Results : MonoBehaviour
 		else if (!s_Player.exitToCredits)
         {
 			int level = s_Level.instance.level;
-			int last = s_Location.instance.location * 40 + 40 - 1;
+			int last = s_Location.instance.location * s_Player.levelsInLocation + s_Player.levelsInLocation - 1;
 			if (level < last && s_Game.instance.thisIsLastOrPreviousLevel)
             {
 				s_MusicAndAmbience.dontRestoreMusic = true;

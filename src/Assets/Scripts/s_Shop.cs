@@ -212,7 +212,7 @@ public class s_Shop : MonoBehaviour
 	public void BuyWildCard()
 	{
 		int count = s_Player.saveData.data[s_Player.saveData.difficulty].wildCards.Count;
-		if (count < 7 && s_Player.saveData.data[s_Player.saveData.difficulty].money >= s_Const.wildCardPrice + (int)s_Player.GetUpgradeValue(11))
+		if (count < s_Const.wildCardsMax && s_Player.saveData.data[s_Player.saveData.difficulty].money >= s_Const.wildCardPrice + (int)s_Player.GetUpgradeValue(11))
 		{
 			// звук
 			s_Audio.instance.PlaySfx(s_Audio.instance.sfx.sfx_shopBuyCard, 0f);
@@ -242,7 +242,7 @@ public class s_Shop : MonoBehaviour
 	public void BuyJoker()
 	{
 		int count = s_Player.saveData.data[s_Player.saveData.difficulty].wildCards.Count;
-		if (count < 7 && s_Player.saveData.data[s_Player.saveData.difficulty].money >= s_Const.jokerCardPrice + (int)s_Player.GetUpgradeValue(11))
+		if (count < s_Const.wildCardsMax && s_Player.saveData.data[s_Player.saveData.difficulty].money >= s_Const.jokerCardPrice + (int)s_Player.GetUpgradeValue(11))
 		{
 			// звук
 			s_Audio.instance.PlaySfx(s_Audio.instance.sfx.sfx_shopBuyCard, 0f);
@@ -272,7 +272,7 @@ public class s_Shop : MonoBehaviour
 	{
 		System.Collections.Generic.List<int> wildCards = s_Player.saveData.data[s_Player.saveData.difficulty].wildCards;
 		int count = wildCards.Count;
-		for (int i = 0; i < 7; i++)
+		for (int i = 0; i < s_Const.wildCardsMax; i++)
 		{
 			if (i < count)
 			{

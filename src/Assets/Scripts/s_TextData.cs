@@ -807,17 +807,17 @@ public class s_TextData : MonoBehaviour {
 	}
 	private static void Load(string nodeName, XmlNode iNode_txt, XmlNode iNode_prms, ref List<txt_Tutorial> iVar)
 	{
-		var counter = true;
+		var loaded = true;
 		var level = 0;
 
 		 iVar.Clear();
 
-		while (counter)
+		while (loaded)
 		{
 			var txt_Localized = new txt_Tutorial();
 
-			counter = Load(nodeName + "_" + level, iNode_txt, iNode_prms, ref txt_Localized);
-			if (counter)
+			loaded = Load(nodeName + "_" + level, iNode_txt, iNode_prms, ref txt_Localized);
+			if (loaded)
 			{
 				iVar.Add(txt_Localized);
 				level += 1;
@@ -862,7 +862,7 @@ public class s_TextData : MonoBehaviour {
 	// чтение цепочек диалогов
 	private static bool Load(string nodeName, XmlNode iNode_txt, XmlNode iNode_prms, ref List<txt_Dialog> iVar)
 	{
-		var counter = true;
+		var loaded = true;
 		var level = 0;
 
 		 iVar.Clear();
@@ -875,12 +875,12 @@ public class s_TextData : MonoBehaviour {
 		if (!exist) { return false; }
 
 		// если первый элемент найден
-		while (counter)
+		while (loaded)
 		{
 			var txt = new txt_Dialog();
 
-			counter = Load(nodeName + "_" + level, iNode_txt, iNode_prms, ref txt);
-			if (counter)
+			loaded = Load(nodeName + "_" + level, iNode_txt, iNode_prms, ref txt);
+			if (loaded)
 			{
 				iVar.Add(txt);
 				level += 1;
@@ -892,17 +892,17 @@ public class s_TextData : MonoBehaviour {
 
 	private static void Load(string nodeName, XmlNode iNode_txt, XmlNode iNode_prms, ref List<List<txt_Dialog>> iVar)
 	{
-		var counter = true;
+		var loaded = true;
 		var level = 0;
 
 		iVar.Clear();
 
-		while (counter)
+		while (loaded)
 		{
 			var txt = new List<txt_Dialog>();
 
-			counter = Load("dialog_" + level, iNode_txt, iNode_prms, ref txt);
-			if (counter)
+			loaded = Load("dialog_" + level, iNode_txt, iNode_prms, ref txt);
+			if (loaded)
 			{
 				iVar.Add(txt);
 				level += 1;

@@ -29,12 +29,10 @@ public class s_VerticalTrackBar : MonoBehaviour
 		dragLength = dragRange.Max - dragRange.Min;
 		switch (dragIndex) {
 		case 0:
-			float i_pos1 = dragRange.Max;
-			trDrag.localPosition = new Vector3 (trDrag.localPosition.x, i_pos1, trDrag.localPosition.z);
+			trDrag.localPosition = new Vector3 (trDrag.localPosition.x, dragRange.Max, trDrag.localPosition.z);
 			break;
 		case 1:
-			float i_pos2 = dragRange.Max;
-			trDrag.localPosition = new Vector3 (trDrag.localPosition.x, i_pos2, trDrag.localPosition.z);
+			trDrag.localPosition = new Vector3 (trDrag.localPosition.x, dragRange.Max, trDrag.localPosition.z);
 			break;
 		}
 		UpdateDrag ();
@@ -149,7 +147,7 @@ public class s_VerticalTrackBar : MonoBehaviour
 				if (scrollSize > scrollWindow) {
 					// работаем со списком
 					float f = 1.0f - (trDrag.localPosition.y - dragRange.Min) / dragLength;
-					int minLine = Mathf.RoundToInt(f * ((float)(scrollSize-scrollWindow)));
+					int minLine = Mathf.RoundToInt(f * (scrollSize-scrollWindow));
 					if (minLine < 0) {
 						minLine = 0;
 					}

@@ -61,7 +61,7 @@ public class s_mapAmbience : MonoBehaviour
 	{
 		switch (fadeType) {
 		case TFadeAudioType.FadeIn:
-			commonVolume += Time.deltaTime * 0.5f;
+			commonVolume += Time.deltaTime * s_Const.audioFadeInSpeed;
 			if (commonVolume >= 1) {
 				commonVolume = 1;
 				fadeType = TFadeAudioType.Idle;
@@ -69,7 +69,7 @@ public class s_mapAmbience : MonoBehaviour
 			UpdateAtPos (pos);
 			break;
 		case TFadeAudioType.FadeOut:
-			commonVolume -= Time.deltaTime * 1f;
+			commonVolume -= Time.deltaTime * s_Const.audioFadeOutSpeed;
 			if (commonVolume < 0) {
 				commonVolume = 0;
 			}

@@ -184,7 +184,7 @@ public class s_LevelCard : s_Card
                     {
                         if (cardInfo.freezed)
                         {
-                            GameObject crd = (GameObject)Instantiate(gameObject, transform.position, transform.rotation);
+                            GameObject crd = Instantiate(gameObject, transform.position, transform.rotation);
                             crd.name = name;
                             crd.transform.parent = transform.parent;
 
@@ -226,7 +226,7 @@ public class s_LevelCard : s_Card
                 if (isAvaliable())
                     if (cardInfo.kind == TCardKind.None || cardInfo.kind == TCardKind.Axe || cardInfo.kind == TCardKind.Scissors)
                     {
-                        GameObject asteroidObj = (GameObject)Instantiate(s_Prefabs.instance.pEffects.pAsteroid);
+                        GameObject asteroidObj = Instantiate(s_Prefabs.instance.pEffects.pAsteroid);
                         asteroidObj.name = "asteroid";
                         s_Asteroid asteroid = asteroidObj.GetComponent<s_Asteroid>();
                         asteroid.StartFlying(this);
@@ -336,7 +336,7 @@ public class s_LevelCard : s_Card
         {
             for (int i = 0; i < money; i++)
             {
-                GameObject coinObj = (GameObject)Instantiate(s_Prefabs.instance.pCoin, tr.position, Quaternion.Euler(0, 0, 0));
+                GameObject coinObj = Instantiate(s_Prefabs.instance.pCoin, tr.position, Quaternion.Euler(0, 0, 0));
                 coinObj.name = "coin";
                 coinObj.transform.parent = tr;
                 s_Coin coin = coinObj.GetComponent<s_Coin>();
@@ -348,7 +348,7 @@ public class s_LevelCard : s_Card
 
             for (int i = 0; i < mana; i++)
             {
-                GameObject manaObj = (GameObject)Instantiate(s_Prefabs.instance.pMana, tr.position, Quaternion.Euler(0, 0, tr.rotation.eulerAngles.z));
+                GameObject manaObj = Instantiate(s_Prefabs.instance.pMana, tr.position, Quaternion.Euler(0, 0, tr.rotation.eulerAngles.z));
                 manaObj.name = "mana";
                 manaObj.transform.parent = tr;
                 s_Mana mana = manaObj.GetComponent<s_Mana>();
@@ -444,7 +444,6 @@ public class s_LevelCard : s_Card
                 if (tiedWithRopes[id - 1] != null)
                 {
                     s_Audio.instance.PlaySfx(s_Audio.instance.sfx.sfx_card_unTied);
-                    Transform ropesTr = tiedWithRopes[id - 1].GetComponent<Transform>();
                     Animation anim = tiedWithRopes[id - 1].GetComponent<Animation>();
                     anim.Play(string.Format("card_untied_{0}", id - 1));
                     isAnimating = true;
@@ -549,7 +548,7 @@ public class s_LevelCard : s_Card
         {
             s_Audio.instance.PlaySfx(s_Audio.instance.sfx.sfx_armor_suiteExp);
             Transform sTr = armorSuits[iSuit].GetComponent<Transform>();
-            GameObject armorSuiteExplosion = (GameObject)Instantiate(s_Prefabs.instance.pEffects.pArmorSuitesExplosion[iSuit], sTr.position, sTr.rotation);
+            GameObject armorSuiteExplosion = Instantiate(s_Prefabs.instance.pEffects.pArmorSuitesExplosion[iSuit], sTr.position, sTr.rotation);
             UnityEngine.Rendering.SortingGroup sGroup = armorSuiteExplosion.GetComponent<UnityEngine.Rendering.SortingGroup>();
             sGroup.sortingOrder = sortingGroup.sortingOrder + 500;
 
@@ -557,7 +556,7 @@ public class s_LevelCard : s_Card
             {
                 s_Audio.instance.PlaySfx(s_Audio.instance.sfx.sfx_armor_explosion);
                 Transform aTr = armorObj.GetComponent<Transform>();
-                GameObject armorExplosion = (GameObject)Instantiate(s_Prefabs.instance.pEffects.pArmorExplosion, aTr.position, aTr.rotation);
+                GameObject armorExplosion = Instantiate(s_Prefabs.instance.pEffects.pArmorExplosion, aTr.position, aTr.rotation);
                 UnityEngine.Rendering.SortingGroup aGroup = armorExplosion.GetComponent<UnityEngine.Rendering.SortingGroup>();
                 aGroup.sortingOrder = sortingGroup.sortingOrder + 500;
 
@@ -605,7 +604,7 @@ public class s_LevelCard : s_Card
             if (cardInfo.wrapped)
             {
                 Transform tr = transform;
-                GameObject webExplosion = (GameObject)Instantiate(s_Prefabs.instance.pEffects.pUnwarapWeb, tr.position, tr.rotation);
+                GameObject webExplosion = Instantiate(s_Prefabs.instance.pEffects.pUnwarapWeb, tr.position, tr.rotation);
                 UnityEngine.Rendering.SortingGroup sGroup = webExplosion.GetComponent<UnityEngine.Rendering.SortingGroup>();
                 sGroup.sortingOrder = sortingGroup.sortingOrder + 500;
                 cardInfo.wrapped = false;
@@ -746,7 +745,7 @@ public class s_LevelCard : s_Card
         {
             s_Audio.instance.PlaySfx(s_Audio.instance.sfx.sfx_freezedCard_destroy);
 
-            GameObject freezedFxObj = (GameObject)Instantiate(s_Prefabs.instance.pEffects.pFreezedExplosion, transform.position, transform.rotation);
+            GameObject freezedFxObj = Instantiate(s_Prefabs.instance.pEffects.pFreezedExplosion, transform.position, transform.rotation);
             UnityEngine.Rendering.SortingGroup tGroup = freezedFxObj.GetComponent<UnityEngine.Rendering.SortingGroup>();
             tGroup.sortingOrder = z + 1;
 
@@ -908,7 +907,7 @@ public class s_LevelCard : s_Card
 
             s_Audio.instance.PlaySfx(s_Audio.instance.sfx.sfx_freezedCard_destroy);
 
-            GameObject freezedFxObj = (GameObject)Instantiate(s_Prefabs.instance.pEffects.pFreezedExplosion, transform.position, transform.rotation);
+            GameObject freezedFxObj = Instantiate(s_Prefabs.instance.pEffects.pFreezedExplosion, transform.position, transform.rotation);
             UnityEngine.Rendering.SortingGroup tGroup = freezedFxObj.GetComponent<UnityEngine.Rendering.SortingGroup>();
             tGroup.sortingOrder = z + 1;
         }
@@ -967,7 +966,7 @@ public class s_LevelCard : s_Card
 
             s_Audio.instance.PlaySfx(s_Audio.instance.sfx.sfx_freezedCard_destroy);
 
-            GameObject freezedFxObj = (GameObject)Instantiate(s_Prefabs.instance.pEffects.pFreezedExplosion, transform.position, transform.rotation);
+            GameObject freezedFxObj = Instantiate(s_Prefabs.instance.pEffects.pFreezedExplosion, transform.position, transform.rotation);
             UnityEngine.Rendering.SortingGroup tGroup = freezedFxObj.GetComponent<UnityEngine.Rendering.SortingGroup>();
             tGroup.sortingOrder = z + 1;
         }
@@ -1094,7 +1093,7 @@ public class s_LevelCard : s_Card
                 yield return new WaitForEndOfFrame();
             }
             cardTr.localRotation = qB;
-            tr.position = vB + new Vector3(0, offsetY, 0); ;
+            tr.position = vB + new Vector3(0, offsetY, 0);
             tr.localScale = sA;
 
             isAnimating = false;

@@ -71,11 +71,11 @@ public class s_IGM : MonoBehaviour
 				return;
 			}
 			
-			bool buttonClick = false;				
+			bool clickedOutside = false;				
 			Vector3 touchPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-			buttonClick = !s_Button.UpdateCursor(touchPos, gameObject);
+			clickedOutside = !s_Button.UpdateCursor(touchPos, gameObject);
 			
-			if (Input.GetButtonDown("Fire1") && buttonClick) 
+			if (Input.GetButtonDown("Fire1") && clickedOutside) 
 			{
 				Close();
 				return;

@@ -59,12 +59,12 @@ public class s_Extras_OST : MonoBehaviour {
 				return;
 			}
 			
-			bool mouseOverButton = false;
+			bool clickedOutside = false;
 			
 			Vector3 pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-			mouseOverButton = s_Button.UpdateCursor(pos, gameObject) == false;
+			clickedOutside = s_Button.UpdateCursor(pos, gameObject) == false;
 			
-			if (Input.GetButtonDown("Fire1") == true && mouseOverButton == true) {
+			if (Input.GetButtonDown("Fire1") == true && clickedOutside == true) {
 				Close();
 				return;
 			}

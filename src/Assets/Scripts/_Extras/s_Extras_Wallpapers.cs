@@ -81,12 +81,12 @@ public class s_Extras_Wallpapers : MonoBehaviour {
 				return;
 			}
 			
-			bool mouseOverButton = false;
+			bool clickedOutside = false;
 			
 			Vector3 pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-			mouseOverButton = s_Button.UpdateCursor(pos, gameObject) == false;
+			clickedOutside = s_Button.UpdateCursor(pos, gameObject) == false;
 			
-			if (Input.GetButtonDown("Fire1") == true && mouseOverButton == true) {
+			if (Input.GetButtonDown("Fire1") == true && clickedOutside == true) {
 				Close();
 				return;
 			}
@@ -264,16 +264,16 @@ public class s_Extras_Wallpapers : MonoBehaviour {
 	public void SaveToFile() {
 		string filePath = Application.streamingAssetsPath + string.Format("/CE/wallpapers/Wallpaper_{0}.jpg", wpIndex+1);
 		
-		string trackFolder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments) + s_Const.extrasDir + "/Wallpapers";
+		string wallpapersFolder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments) + s_Const.extrasDir + "/Wallpapers";
 		
-		if (Directory.Exists(trackFolder) == false) {
-			Directory.CreateDirectory(trackFolder);
+		if (Directory.Exists(wallpapersFolder) == false) {
+			Directory.CreateDirectory(wallpapersFolder);
 		}
 
 		if (File.Exists(filePath) == true) {
 			byte[] bytes = File.ReadAllBytes(filePath);
 			string saveName = string.Format("Wallpaper_{0}.jpg", wpIndex+1);
-			File.WriteAllBytes (trackFolder + "/" + saveName, bytes);
+			File.WriteAllBytes (wallpapersFolder + "/" + saveName, bytes);
 		}
 	}
 	

@@ -268,7 +268,7 @@ public class s_Map : MonoBehaviour
 	public void RecreateProfileButtonClick()
 	{
 		s_SaveData.CreateNewProfile("Player");
-		s_Fade.ChangeScene ("Map", 1.5f, true);
+		s_Fade.ChangeScene ("Map", s_Const.fadeMiddle, true);
 	}
 
 	public void MusicButtonClick(s_Button sBtn)
@@ -515,8 +515,8 @@ public class s_Map : MonoBehaviour
 			if (ineed != landscapeParts [i].gameObject.activeSelf) {
 				int lastLevel = s_Player.GetLastOpenedLevel(s_Player.saveData.difficulty);
 				landscapeParts [i].gameObject.SetActive (ineed);
-				int i1 = i * 40;
-				int i2 = (i+1) * 40;
+				int i1 = i * s_Player.levelsInLocation;
+				int i2 = (i+1) * s_Player.levelsInLocation;
 				if (levels.Length >= i2) {
 					for (int kk = i1; kk < i2; kk++) {
 						if (levels [kk].gameObject.activeSelf != ineed) {

@@ -42,7 +42,7 @@ public class s_Asteroid : MonoBehaviour {
 
     private void CreateExplosion(s_LevelCard iCard) {
         Transform tCTr = iCard.transform;
-        GameObject expObj = (GameObject) Instantiate(s_Prefabs.instance.pEffects.pAsteroidExplosion);
+        GameObject expObj = Instantiate(s_Prefabs.instance.pEffects.pAsteroidExplosion);
         expObj.transform.position = tCTr.position;
         expObj.transform.rotation = tCTr.rotation;
         expObj.transform.localScale = tCTr.localScale;

@@ -58,7 +58,6 @@ public class s_BuildEffect : MonoBehaviour {
         for (int i = 0; i < fxsCount; i++) {
             fxsTr[i] = fxs[i].transform;
         }
-        int sCount = sArrayFromImg.Count;
         int iMapHeight = sArrayFromImg.map.GetLength(0);
         float pixelSize = 1 / maskImage.pixelsPerUnit;
         Vector2 tImgSize = maskImage.rect.size;

@@ -97,7 +97,7 @@ public class s_CardChanger : MonoBehaviour {
             return;
         }
         Transform tCTr = iCard.transform;
-        GameObject expObj = (GameObject) Instantiate(s_Prefabs.instance.pEffects.pCardChangerExplosion);
+        GameObject expObj = Instantiate(s_Prefabs.instance.pEffects.pCardChangerExplosion);
         expObj.transform.position = tCTr.position;
         expObj.transform.rotation = tCTr.rotation;
         expObj.transform.localScale = tCTr.localScale;

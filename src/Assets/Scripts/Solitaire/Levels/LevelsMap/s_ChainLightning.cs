@@ -31,7 +31,6 @@ public class s_ChainLightning : MonoBehaviour {
         Transform tTr = transform;
         vA = iPos;
         tTr.position = vA;
-        s_LevelCard oldTarget = targetCard;
         targetCard = s_Level.instance.GetRandomOpenedSimpleCard(prohibitionList);
         if (targetCard != null) {
             s_Game.instance.updateInput = false;
@@ -81,7 +80,7 @@ public class s_ChainLightning : MonoBehaviour {
         index++;
         s_Game.instance.updateInput = true;
         if (index < count) {
-            GameObject lObj = (GameObject) GameObject.Instantiate(s_Prefabs.instance.pEffects.pChainLightning, transform.position, Quaternion.identity);
+            GameObject lObj = GameObject.Instantiate(s_Prefabs.instance.pEffects.pChainLightning, transform.position, Quaternion.identity);
             lObj.transform.parent = transform.parent;
             lObj.GetComponent<s_ChainLightning>().StartLightning(vB, index, prohibitionList);
         } else {
@@ -93,7 +92,7 @@ public class s_ChainLightning : MonoBehaviour {
 
     private void CreateExplosion(s_LevelCard iCard) {
         Transform tCTr = iCard.transform;
-        GameObject expObj = (GameObject) Instantiate(s_Prefabs.instance.pEffects.pLightningExplosion);
+        GameObject expObj = Instantiate(s_Prefabs.instance.pEffects.pLightningExplosion);
         expObj.transform.parent = s_Level.instance.transform;
         expObj.transform.position = tCTr.position;
         expObj.transform.rotation = tCTr.rotation;

@@ -6,7 +6,7 @@ public class s_MultiplierImpulse : MonoBehaviour {
     public float speed = 1.5f;
 
     public static void CreateImpulse(Vector3 iPos) {
-        GameObject go = (GameObject)Instantiate(s_Prefabs.instance.pEffects.pMultiplierImpulse, iPos, Quaternion.identity);
+        GameObject go = Instantiate(s_Prefabs.instance.pEffects.pMultiplierImpulse, iPos, Quaternion.identity);
         s_MultiplierImpulse impulse = go.GetComponent<s_MultiplierImpulse>();
         impulse.StartCoroutine(impulse.IFly(iPos));
     }

@@ -94,11 +94,11 @@ public class s_Gui : MonoBehaviour
 		if (realMoney < s_Player.saveData.data[s_Player.saveData.difficulty].money)
 		{
 			int realDif = s_Player.saveData.data[s_Player.saveData.difficulty].money - (int)realMoney;
-			moneySpeed = 3f + s_Const.guiMoneySpeed * (float)realDif;
+			moneySpeed = 3f + s_Const.guiMoneySpeed * realDif;
 			realMoney += Time.deltaTime * moneySpeed;
 			if (realMoney >= s_Player.saveData.data[s_Player.saveData.difficulty].money)
 			{
-				realMoney = (int)s_Player.saveData.data[s_Player.saveData.difficulty].money;
+				realMoney = s_Player.saveData.data[s_Player.saveData.difficulty].money;
 			}
 			int temp = (int)realMoney;
 			moneyCaption.text = temp.ToString();

@@ -38,13 +38,13 @@ public class s_GuiBonus : MonoBehaviour
 			s_Player.time = s_Const.moveTime;
 			s_Audio.instance.PlaySfx(s_Audio.instance.sfx.sfx_bonusActivate[0]);
 			ResetProgress();
-			GameObject go = (GameObject)MonoBehaviour.Instantiate(s_Prefabs.instance.pEffects.pCardChanger,activeObj.transform.position,Quaternion.identity);
+			GameObject go = MonoBehaviour.Instantiate(s_Prefabs.instance.pEffects.pCardChanger,activeObj.transform.position,Quaternion.identity);
 			go.name = "cardChanger";
 			s_CardChanger sCardChanger = go.GetComponent <s_CardChanger> ();
 			sCardChanger.StartMoving(activeObj.transform.position);
 			break;
 		case 1:
-			GameObject go1 = (GameObject)MonoBehaviour.Instantiate(s_Prefabs.instance.pEffects.pChainLightning,activeObj.transform.position,Quaternion.identity);
+			GameObject go1 = MonoBehaviour.Instantiate(s_Prefabs.instance.pEffects.pChainLightning,activeObj.transform.position,Quaternion.identity);
 			s_ChainLightning sLightning = go1.GetComponent <s_ChainLightning> ();
 			sLightning.StartLightning(activeObj.transform.position, 0, null);
 			break;

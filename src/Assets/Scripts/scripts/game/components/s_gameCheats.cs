@@ -49,7 +49,7 @@ public class s_gameCheats : MonoBehaviour
 	
 	public void FillBonuses()
 	{
-		for (int i = 0; i < 4; i++)
+		for (int i = 0; i < s_Player.bonusesCount; i++)
 		{
 			if (s_Player.saveData.data[s_Player.saveData.difficulty].upgrades[5 + i] > 0)
 			{
