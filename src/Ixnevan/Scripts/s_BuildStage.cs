@@ -9,8 +9,8 @@ public class s_BuildStage : MonoBehaviour
 	public int GetLowestBuildingPrice()
 	{
 		int result = 99999;
-		int num = groups.Length;
-		for (int i = 0; i < num; i++) {
+		int groupsCount = groups.Length;
+		for (int i = 0; i < groupsCount; i++) {
 			if (!groups[i].IsCompleted()) {
 				int lowestBuildingPrice = groups[i].GetLowestBuildingPrice();
 				if (lowestBuildingPrice < result) {
@@ -25,8 +25,8 @@ public class s_BuildStage : MonoBehaviour
 	public bool IsCompleted()
 	{
 		bool result = true;
-		int num = groups.Length;
-		for (int i = 0; i < num; i++) {
+		int groupsCount = groups.Length;
+		for (int i = 0; i < groupsCount; i++) {
 			if (groups[i] != null) {
 				if (!groups[i].IsCompleted()) {
 					result = false;

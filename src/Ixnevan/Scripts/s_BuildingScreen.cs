@@ -60,9 +60,9 @@ public class s_BuildingScreen : MonoBehaviour
 		if (s_Game.buildingMode) {
 			obj.SetActive(true);
 			buildingMode = true;
-			s_MusicAndAmbience s_MusicAndAmbience = s_MusicAndAmbience.instance;
-			if (s_MusicAndAmbience != null) {
-				s_MusicAndAmbience.StartPlaying();
+			s_MusicAndAmbience music = s_MusicAndAmbience.instance;
+			if (music != null) {
+				music.StartPlaying();
 			}
 		}
 		if (obj.activeSelf) {
@@ -94,11 +94,11 @@ public class s_BuildingScreen : MonoBehaviour
 	{
 		int location = s_Location.instance.location;
 		locationCompleted = s_Player.saveData.data[s_Player.saveData.difficulty].locationsCompleted[location];
-		int num = stages.Length;
-		for (int i = 0; i < num; i++) {
+		int stagesCount = stages.Length;
+		for (int i = 0; i < stagesCount; i++) {
 			stages[i].gameObject.SetActive(false);
 		}
-		for (int j = 0; j < num; j++) {
+		for (int j = 0; j < stagesCount; j++) {
 			if (!locationCompleted && !stages[j].IsCompleted()) {
 				currentStage = j;
 				stages[j].gameObject.SetActive(true);
@@ -110,16 +110,16 @@ public class s_BuildingScreen : MonoBehaviour
 
 	private void HideAllBuildButtons()
 	{
-		int num = stages.Length;
-		for (int i = 0; i < num; i++) {
+		int stagesCount = stages.Length;
+		for (int i = 0; i < stagesCount; i++) {
 			if (stages[i] != null) {
 				stages[i].gameObject.SetActive(i == currentStage && !locationCompleted);
-				int num2 = stages[i].groups.Length;
-				for (int j = 0; j < num2; j++) {
+				int groupsCount = stages[i].groups.Length;
+				for (int j = 0; j < groupsCount; j++) {
 					if (stages[i].groups[j] != null) {
-						int num3 = stages[i].groups[j].buttons.Length;
+						int buttonsCount = stages[i].groups[j].buttons.Length;
 						int actualIndex = stages[i].groups[j].GetActualIndex();
-						for (int k = 0; k < num3; k++) {
+						for (int k = 0; k < buttonsCount; k++) {
 							if (stages[i].groups[j].buttons[k] != null) {
 								stages[i].groups[j].buttons[k].gameObject.SetActive(k == actualIndex);
 								if (s_Common.buildingTestCompleted && stages[i].groups[j].buttons[k].testCompleted) {
@@ -139,16 +139,16 @@ public class s_BuildingScreen : MonoBehaviour
 	private void UpdateBuildButtons()
 	{
 		HideAllBuildButtons();
-		int num = stages.Length;
-		for (int i = 0; i < num; i++) {
+		int stagesCount = stages.Length;
+		for (int i = 0; i < stagesCount; i++) {
 			if (stages[i] != null) {
-				int num2 = stages[i].groups.Length;
-				for (int j = 0; j < num2; j++) {
+				int groupsCount = stages[i].groups.Length;
+				for (int j = 0; j < groupsCount; j++) {
 					if (stages[i].groups[j] != null) {
 						stages[i].UpdateCompleteObjects();
-						int num3 = stages[i].groups[j].buttons.Length;
+						int buttonsCount = stages[i].groups[j].buttons.Length;
 						int actualIndex = stages[i].groups[j].GetActualIndex();
-						for (int k = 0; k < num3; k++) {
+						for (int k = 0; k < buttonsCount; k++) {
 							if (stages[i].groups[j].buttons[k] != null) {
 								stages[i].groups[j].buttons[k].UpdateButton();
 								stages[i].groups[j].buttons[k].gameObject.SetActive(k == actualIndex);
@@ -164,11 +164,10 @@ public class s_BuildingScreen : MonoBehaviour
 	public IEnumerator IClose(Callback callback)
 	{
 		s_Common.inputIsBlocked = true;
-		Transform transform = buildPanelObj.transform;
-		Transform transform2 = manaPanelObj.transform;
-		Transform transform3 = arrowsPanelObj.transform;
-		buildPanelStartPos = transform.localPosition;
-		manaPanelStartPos = transform2.localPosition;
+		Transform buildPanelTr = buildPanelObj.transform;
+		Transform manaPanelTr = manaPanelObj.transform;
+		buildPanelStartPos = buildPanelTr.localPosition;
+		manaPanelStartPos = manaPanelTr.localPosition;
 		Vector3 A = buildPanelStartPos;
 		Vector3 Cp = A + new Vector3(0f, -3f, 0f);
 		Vector3 Bp = A + new Vector3(0f, 0.5f, 0f);
@@ -184,8 +183,8 @@ public class s_BuildingScreen : MonoBehaviour
 			if (time > 1f) {
 				time = 1f;
 			}
-			transform.localPosition = F.AS_BezierCurve(A, Bp, Cp, time);
-			transform2.localPosition = F.AS_BezierCurve(A2, Bp2, Cp2, time);
+			buildPanelTr.localPosition = F.AS_BezierCurve(A, Bp, Cp, time);
+			manaPanelTr.localPosition = F.AS_BezierCurve(A2, Bp2, Cp2, time);
 			yield return new WaitForEndOfFrame();
 		}
 		callback.Invoke();
@@ -228,23 +227,23 @@ public class s_BuildingScreen : MonoBehaviour
 
 	public void UpdateNextCaption()
 	{
-		int num = s_Player.levelsCount_se;
+		int levelsCount = s_Player.levelsCount_se;
 		if (s_Common.CE) {
-			num = s_Player.levelsCount_ce;
+			levelsCount = s_Player.levelsCount_ce;
 		}
 		nextCaption.gameObject.SetActive(false);
 		int location = s_Location.instance.location;
 		int lastOpenedLevel = s_Player.GetLastOpenedLevel(s_Player.saveData.difficulty);
-		int num2 = 40 * (location + 1);
-		if (num2 > num) {
-			num2 = num;
+		int locationEndLevel = s_Player.levelsInLocation * (location + 1);
+		if (locationEndLevel > levelsCount) {
+			locationEndLevel = levelsCount;
 		}
-		nextCaption.AssignText(s_TextData.bs_nextLocation, string.Format(s_TextData.bs_nextLocation.text, num2));
-		int num3 = s_Player.locationsCount_se;
+		nextCaption.AssignText(s_TextData.bs_nextLocation, string.Format(s_TextData.bs_nextLocation.text, locationEndLevel));
+		int locationsCount = s_Player.locationsCount_se;
 		if (s_Common.CE) {
-			num3 = s_Player.locationsCount_ce;
+			locationsCount = s_Player.locationsCount_ce;
 		}
-		if (location < num3 - 1 && s_Player.saveData.data[s_Player.saveData.difficulty].locationsCompleted[location] && !s_Player.saveData.data[s_Player.saveData.difficulty].locationsCompleted[location + 1] && lastOpenedLevel < num2) {
+		if (location < locationsCount - 1 && s_Player.saveData.data[s_Player.saveData.difficulty].locationsCompleted[location] && !s_Player.saveData.data[s_Player.saveData.difficulty].locationsCompleted[location + 1] && lastOpenedLevel < locationEndLevel) {
 			nextCaption.gameObject.SetActive(true);
 		}
 	}
@@ -312,8 +311,8 @@ public class s_BuildingScreen : MonoBehaviour
 			return;
 		}
 		int level = s_Level.instance.level;
-		int num = 40 * (s_Location.instance.location + 1) - 1;
-		if (level < num && s_Game.instance.thisIsLastOrPreviousLevel && !buildingMode) {
+		int locationLastLevel = s_Player.levelsInLocation * (s_Location.instance.location + 1) - 1;
+		if (level < locationLastLevel && s_Game.instance.thisIsLastOrPreviousLevel && !buildingMode) {
 			CloseForNextLevel();
 		} else {
 			s_Fade.ChangeScene("Map", s_Const.fadeMiddle, true);
@@ -335,11 +334,11 @@ public class s_BuildingScreen : MonoBehaviour
 	public void RightButtonClick()
 	{
 		int lastOpenedLocation = s_Player.GetLastOpenedLocation(s_Player.saveData.difficulty);
-		int num = s_Location.instance.location;
-		if (num < lastOpenedLocation) {
-			num++;
+		int location = s_Location.instance.location;
+		if (location < lastOpenedLocation) {
+			location++;
 			s_Game.buildingMode = true;
-			s_Fade.ChangeScene("Location_" + num, s_Const.fadeMiddle, true);
+			s_Fade.ChangeScene("Location_" + location, s_Const.fadeMiddle, true);
 		}
 	}
 
@@ -347,19 +346,19 @@ public class s_BuildingScreen : MonoBehaviour
 	public void SaveAllBuildings()
 	{
 		int location = s_Location.instance.location;
-		int num = stages.Length;
-		for (int i = 0; i < num; i++) {
-			if (!F.LengthCompare(s_Player.saveData.data[s_Player.saveData.difficulty].buildings[location], num)) {
-				s_Player.saveData.data[s_Player.saveData.difficulty].buildings[location] = new int[num][];
+		int stagesCount = stages.Length;
+		for (int i = 0; i < stagesCount; i++) {
+			if (!F.LengthCompare(s_Player.saveData.data[s_Player.saveData.difficulty].buildings[location], stagesCount)) {
+				s_Player.saveData.data[s_Player.saveData.difficulty].buildings[location] = new int[stagesCount][];
 			}
-			int num2 = stages[i].groups.Length;
-			for (int j = 0; j < num2; j++) {
-				if (!F.LengthCompare(s_Player.saveData.data[s_Player.saveData.difficulty].buildings[location][i], num2)) {
-					s_Player.saveData.data[s_Player.saveData.difficulty].buildings[location][i] = new int[num2];
+			int groupsCount = stages[i].groups.Length;
+			for (int j = 0; j < groupsCount; j++) {
+				if (!F.LengthCompare(s_Player.saveData.data[s_Player.saveData.difficulty].buildings[location][i], groupsCount)) {
+					s_Player.saveData.data[s_Player.saveData.difficulty].buildings[location][i] = new int[groupsCount];
 				}
 				s_Player.saveData.data[s_Player.saveData.difficulty].buildings[location][i][j] = 0;
-				int num3 = stages[i].groups[j].buttons.Length;
-				for (int k = 0; k < num3; k++) {
+				int buttonsCount = stages[i].groups[j].buttons.Length;
+				for (int k = 0; k < buttonsCount; k++) {
 					if (stages[i].groups[j].buttons[k] != null && stages[i].groups[j].buttons[k].completed) {
 						s_Player.saveData.data[s_Player.saveData.difficulty].buildings[location][i][j] = k + 1;
 					}
@@ -372,18 +371,18 @@ public class s_BuildingScreen : MonoBehaviour
 	public void LoadAllBuildings()
 	{
 		int location = s_Location.instance.location;
-		int num = stages.Length;
-		for (int i = 0; i < num; i++) {
-			if (!F.LengthCompare(s_Player.saveData.data[s_Player.saveData.difficulty].buildings[location], num)) {
-				s_Player.saveData.data[s_Player.saveData.difficulty].buildings[location] = new int[num][];
+		int stagesCount = stages.Length;
+		for (int i = 0; i < stagesCount; i++) {
+			if (!F.LengthCompare(s_Player.saveData.data[s_Player.saveData.difficulty].buildings[location], stagesCount)) {
+				s_Player.saveData.data[s_Player.saveData.difficulty].buildings[location] = new int[stagesCount][];
 			}
-			int num2 = stages[i].groups.Length;
-			for (int j = 0; j < num2; j++) {
-				if (!F.LengthCompare(s_Player.saveData.data[s_Player.saveData.difficulty].buildings[location][i], num2)) {
-					s_Player.saveData.data[s_Player.saveData.difficulty].buildings[location][i] = new int[num2];
+			int groupsCount = stages[i].groups.Length;
+			for (int j = 0; j < groupsCount; j++) {
+				if (!F.LengthCompare(s_Player.saveData.data[s_Player.saveData.difficulty].buildings[location][i], groupsCount)) {
+					s_Player.saveData.data[s_Player.saveData.difficulty].buildings[location][i] = new int[groupsCount];
 				}
-				int num3 = stages[i].groups[j].buttons.Length;
-				for (int k = 0; k < num3; k++) {
+				int buttonsCount = stages[i].groups[j].buttons.Length;
+				for (int k = 0; k < buttonsCount; k++) {
 					if (stages[i].groups[j].buttons[k] != null) {
 						stages[i].groups[j].buttons[k].completed = (s_Player.saveData.data[s_Player.saveData.difficulty].buildings[location][i][j] > k);
 					}
@@ -412,8 +411,8 @@ public class s_BuildingScreen : MonoBehaviour
 	{
 		int result = -1;
 		isCompleted = true;
-		int num = stages.Length;
-		for (int i = 0; i < num; i++) {
+		int stagesCount = stages.Length;
+		for (int i = 0; i < stagesCount; i++) {
 			if (!stages[i].IsCompleted()) {
 				isCompleted = false;
 				break;
@@ -427,8 +426,8 @@ public class s_BuildingScreen : MonoBehaviour
 	public int GetLastCompletedStage()
 	{
 		int result = -1;
-		int num = stages.Length;
-		for (int i = 0; i < num; i++) {
+		int stagesCount = stages.Length;
+		for (int i = 0; i < stagesCount; i++) {
 			if (!stages[i].IsCompleted()) {
 				break;
 			}
@@ -440,8 +439,8 @@ public class s_BuildingScreen : MonoBehaviour
 
 	public int GetLastUncompletedStage()
 	{
-		int num = stages.Length;
-		for (int i = 0; i < num; i++) {
+		int stagesCount = stages.Length;
+		for (int i = 0; i < stagesCount; i++) {
 			if (!stages[i].IsCompleted()) {
 				return i;
 			}

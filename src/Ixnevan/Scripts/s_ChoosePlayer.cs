@@ -44,7 +44,7 @@ public class s_ChoosePlayer : MonoBehaviour
 
 	private void Update()
 	{
-		bool flag = false;
+		bool clickedOutside = false;
 		if (!s_Common.inputIsBlocked && !isAnimating && updateInput) {
 			ResetAllHilightedLines();
 			if (Input.GetButtonDown("Cancel")) {
@@ -52,21 +52,20 @@ public class s_ChoosePlayer : MonoBehaviour
 				return;
 			}
 			mPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-			flag = !s_Button.UpdateCursor(mPos, base.gameObject);
-			if (Input.GetButtonDown("Fire1") && flag) {
+			clickedOutside = !s_Button.UpdateCursor(mPos, base.gameObject);
+			if (Input.GetButtonDown("Fire1") && clickedOutside) {
 				Close();
 				return;
 			}
-			RaycastHit2D[] array = Physics2D.RaycastAll(mPos, Vector2.zero);
-			RaycastHit2D[] array2 = array;
-			for (int i = 0; i < array2.Length; i++) {
-				RaycastHit2D raycastHit2D = array2[i];
-				Transform transform = raycastHit2D.transform;
-				if (transform != null) {
-					if (transform.CompareTag("Trackbar") && names.Count > count) {
-						raycastHit2D.collider.GetComponent< s_VerticalTrackBar >().UpdateMouse(raycastHit2D.point);
-					} else if (transform.CompareTag("ChoosePlayer")) {
-						transform.GetComponent< s_ChoosePlayer >().UpdateCursorOverNames(raycastHit2D.point);
+			RaycastHit2D[] hits = Physics2D.RaycastAll(mPos, Vector2.zero);
+			for (int i = 0; i < hits.Length; i++) {
+				RaycastHit2D hit = hits[i];
+				Transform hitTr = hit.transform;
+				if (hitTr != null) {
+					if (hitTr.CompareTag("Trackbar") && names.Count > count) {
+						hit.collider.GetComponent< s_VerticalTrackBar >().UpdateMouse(hit.point);
+					} else if (hitTr.CompareTag("ChoosePlayer")) {
+						hitTr.GetComponent< s_ChoosePlayer >().UpdateCursorOverNames(hit.point);
 					}
 				}
 			}
@@ -118,15 +117,15 @@ public class s_ChoosePlayer : MonoBehaviour
 		if (mPos.x >= rect.x && mPos.x <= rect.width && mPos.y >= rect.y && mPos.y <= rect.height) {
 			for (int i = 0; i < count; i++) {
 				if (mPos.y >= rect.y + dY * i && mPos.y < rect.y + dY * (i + 1)) {
-					int num = count - 1 - i;
-					if (namesText[num].gameObject.activeSelf) {
-						HilightLine(num, rect.y + dY * (i + 0.5f));
+					int line = count - 1 - i;
+					if (namesText[line].gameObject.activeSelf) {
+						HilightLine(line, rect.y + dY * (i + 0.5f));
 						if (Input.GetButtonDown("Fire1")) {
-							if (chosenProfile == minLine + num) {
+							if (chosenProfile == minLine + line) {
 								ChooseCurrent();
 								Close();
 							} else {
-								chosenProfile = minLine + num;
+								chosenProfile = minLine + line;
 							}
 							UpdateButtons();
 						}
@@ -171,14 +170,14 @@ public class s_ChoosePlayer : MonoBehaviour
 	public void UpdatePageLines(int ind)
 	{
 		minLine = ind;
-		int num = namesText.Length;
-		for (int i = 0; i < num; i++) {
+		int linesCount = namesText.Length;
+		for (int i = 0; i < linesCount; i++) {
 			namesText[i].gameObject.SetActive(false);
 		}
-		if (names.Count < num) {
-			num = names.Count;
+		if (names.Count < linesCount) {
+			linesCount = names.Count;
 		}
-		for (int j = 0; j < num; j++) {
+		for (int j = 0; j < linesCount; j++) {
 			namesText[j].text = names[ind + j];
 			namesText[j].gameObject.SetActive(true);
 		}

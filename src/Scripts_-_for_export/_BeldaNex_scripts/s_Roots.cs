@@ -57,7 +57,7 @@ public class s_Roots : MonoBehaviour
 
 			s_Prefabs prefabs = GameObject.FindObjectOfType<s_Prefabs>();
 			if (prefabs != null) {
-				GameObject rootsGO = (GameObject)GameObject.Instantiate( prefabs.pRoots.rootsObject, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity );
+				GameObject rootsGO = GameObject.Instantiate( prefabs.pRoots.rootsObject, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity );
 				rootsGO.name = "Roots";
 
 				s_Roots rootsScript = rootsGO.GetComponent<s_Roots>();
@@ -73,7 +73,7 @@ public class s_Roots : MonoBehaviour
 				for (int i = 0; i < rootsCnt; i++) {
 					int templateIndex = roots.roots[i].template;
 
-					GameObject root = (GameObject)GameObject.Instantiate( prefabs.pRoots.rootsTemplates[templateIndex], new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity );
+					GameObject root = GameObject.Instantiate( prefabs.pRoots.rootsTemplates[templateIndex], new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity );
 					Transform rootTr = root.transform;
 					root.name = string.Format("root_{0}",templateIndex);
 					rootTr.position = roots.roots[i].position.vector;
@@ -98,16 +98,16 @@ public class s_Roots : MonoBehaviour
 	}
 
 	static public int GetRootsAvaliable() {
-		int out_CardsArray = 0;
+		int rootsCount = 0;
 		if (instance != null && instance.rootsTrs != null) {
 			int cnt = instance.rootsTrs.Length;
 			for (int i = 0; i < cnt; i++) {
 				if (instance.rootsTrs [i] != null) {
-					out_CardsArray++;
+					rootsCount++;
 				}
 			}
 		}
-		return out_CardsArray;
+		return rootsCount;
 	}
 	#endregion
 

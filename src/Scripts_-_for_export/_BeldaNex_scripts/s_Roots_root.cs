@@ -54,7 +54,6 @@ public class s_Roots_root : MonoBehaviour
 	IEnumerator IKillAnim() {
 		AnimationCurve curve = s_Common.instance.curves [5];
 		Transform tr = transform;
-		Vector3 startScale = tr.localScale;
 		Vector3 startRot = tr.eulerAngles;
 		float rnd = Random.Range (1.0f, 2.0f);
 		float time = 0.0f;

@@ -64,7 +64,7 @@ public class s_Spider : MonoBehaviour
 
 			s_Prefabs prefabs = GameObject.FindObjectOfType<s_Prefabs>();
 			if (prefabs != null) {
-				GameObject spiderGO = (GameObject)GameObject.Instantiate( prefabs.pSpider.spider, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity );
+				GameObject spiderGO = GameObject.Instantiate( prefabs.pSpider.spider, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity );
 				spiderGO.name = "Spider";
 
 				s_Spider spiderScript = spiderGO.GetComponent<s_Spider>();
@@ -78,7 +78,7 @@ public class s_Spider : MonoBehaviour
 				{
 					int templateIndex = spider.webs[i].template;
 
-					GameObject webGO = (GameObject)GameObject.Instantiate( prefabs.pSpider.spiderWebs[templateIndex], new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity );
+					GameObject webGO = GameObject.Instantiate( prefabs.pSpider.spiderWebs[templateIndex], new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity );
 					Transform webTr = webGO.transform;
 					webGO.name = string.Format("spiderWeb_{0}",templateIndex);
 					webTr.position = spider.webs[i].position.vector;

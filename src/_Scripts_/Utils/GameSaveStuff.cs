@@ -91,12 +91,12 @@ public class s_levelData
         for (int i = 0; i < cnt; i++)
             data.music[i] = iLevel.music[i];
 
-        var ggs = lvlTR.GetComponentsInChildren<s_Group>();
-        cnt = ggs.Length;
+        var groups = lvlTR.GetComponentsInChildren<s_Group>();
+        cnt = groups.Length;
         data.cards = new s_cardData[cnt][];
         for (int i = 0; i < cnt; i++)
         {
-            var cards = ggs[i].GetComponentsInChildren<s_LevelCard>();
+            var cards = groups[i].GetComponentsInChildren<s_LevelCard>();
             int cardscnt = cards.Length;
             data.cards[i] = new s_cardData[cardscnt];
             for (int j = 0; j < cardscnt; j++)

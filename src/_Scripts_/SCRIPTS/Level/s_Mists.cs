@@ -56,9 +56,9 @@ public class s_Mists : MonoBehaviour
 			s_Prefabs prefs = FindObjectOfType<s_Prefabs>();
 			if(prefs != null)
 			{
-				GameObject mformGO = Instantiate(prefs.pMists.mistsObject, new Vector3(0, 0 , 0), Quaternion.identity) as GameObject;
-				mformGO.name = "Mists";
-				s_Mists mists = mformGO.GetComponent<s_Mists>();
+				GameObject mistsGO = Instantiate(prefs.pMists.mistsObject, new Vector3(0, 0 , 0), Quaternion.identity);
+				mistsGO.name = "Mists";
+				s_Mists mists = mistsGO.GetComponent<s_Mists>();
 
 				if (s_Game.instance != null)
 					 mists.transform.parent = s_Game.instance.transform;
@@ -82,7 +82,7 @@ public class s_Mists : MonoBehaviour
 
 						for(int j = 0; j < count; j++)
 						{
-							GameObject mGo = Instantiate(prefs.pMists.mistObject, new Vector3(0, 0 , 0), Quaternion.identity) as GameObject;
+							GameObject mGo = Instantiate(prefs.pMists.mistObject, new Vector3(0, 0 , 0), Quaternion.identity);
 							mGo.name = "Mist";
 							mGo.transform.parent = mists.transform;
 							mists.mists[j] = mGo.GetComponent<s_Mist>();
@@ -103,7 +103,7 @@ public class s_Mists : MonoBehaviour
 							for(int i = 0; i < cnt2; i++)
 							{
                                 int templ = data.mists[j].clouds[i].template;
-								GameObject cloud = Instantiate(prefs.pMists.mistsTemplates[templ], new Vector3(0, 0 , 0), Quaternion.identity) as GameObject;
+								GameObject cloud = Instantiate(prefs.pMists.mistsTemplates[templ], new Vector3(0, 0 , 0), Quaternion.identity);
                                 Transform tr = cloud.transform;
 								cloud.name = string.Format("cloud_{0}", i);
 								tr.position = data.mists[j].clouds[i].position.vector;

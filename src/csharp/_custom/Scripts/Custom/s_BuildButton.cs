@@ -122,10 +122,10 @@ public class s_BuildButton : s_Button {
 
 		if ((building != null) && (!building.Completed)) {
 			s_BuildingScreen.instance.doStageAnimCheck = false;
-			int lsc = s_BuildingScreen.instance.GetLastCompletedStage();
+			int lastCompletedStage = s_BuildingScreen.instance.GetLastCompletedStage();
 			completed = true;
-			int nlsc = s_BuildingScreen.instance.GetLastCompletedStage();
-			if (lsc != nlsc) {
+			int newLastCompletedStage = s_BuildingScreen.instance.GetLastCompletedStage();
+			if (lastCompletedStage != newLastCompletedStage) {
 				s_BuildingScreen.instance.doStageAnimCheck = true;
 			}
 			s_Player.saveData.data[s_Player.saveData.difficulty].mana -= price;
@@ -138,7 +138,7 @@ public class s_BuildButton : s_Button {
 			}
 			
 			if ((animateButtonDuringBuilding) && (animationDuringBuilding != null)) {
-				GameObject cbuild = Instantiate(gameObject, transform.position, Quaternion.identity) as GameObject;
+				GameObject cbuild = Instantiate(gameObject, transform.position, Quaternion.identity);
 				cbuild.transform.parent = s_BuildingScreen.instance.transform;
 				s_BuildButton script = cbuild.GetComponent<s_BuildButton>();
 				if (script != null) {

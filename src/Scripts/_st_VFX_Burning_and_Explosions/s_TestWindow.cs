@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class s_TestWindow : MonoBehaviour {
 	
-	public s_Caption string_0;
+	public s_Caption caption;
 
  public static s_TestWindow instance = null;
 

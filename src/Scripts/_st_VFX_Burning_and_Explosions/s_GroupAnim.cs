@@ -100,16 +100,16 @@ public class s_GroupAnim : MonoBehaviour {
 
 		rotateTimes[ind] += Time.deltaTime * rotateSpeeds [ind];
 		if (rotateTimes[ind] >= 6.283185f) {rotateTimes[ind] = 0f;}
-		float cos = Mathf.Sin(rotateTimes[ind]);
+		float sin = Mathf.Sin(rotateTimes[ind]);
 		if (doRotate) {
-			tRs[ind].localRotation = Quaternion.Euler(startRotations[ind].x, startRotations[ind].y, startRotations[ind].z+cos*rotateRanges[ind]);
+			tRs[ind].localRotation = Quaternion.Euler(startRotations[ind].x, startRotations[ind].y, startRotations[ind].z+sin*rotateRanges[ind]);
 		}
 
 		moveTimes[ind] += Time.deltaTime * moveSpeeds[ind];
 		if (moveTimes[ind] >= 6.283185f) {moveTimes[ind] = 0f;}
-		cos = Mathf.Sin (moveTimes [ind]);
+		sin = Mathf.Sin (moveTimes [ind]);
 		if (doMove) {
-			tRs [ind].localPosition = startPositions [ind] + new Vector3 (cos * moveRangesX [ind], cos * moveRangesY [ind], 0);
+			tRs [ind].localPosition = startPositions [ind] + new Vector3 (sin * moveRangesX [ind], sin * moveRangesY [ind], 0);
 		}
 
 		}
