@@ -42,7 +42,7 @@ public class s_Common : MonoBehaviour
 	public static bool fixedCardsAlways = false;
 	public static bool testDialogsAlwaysShow = false;
 	public static bool testDontBlockProgress = false;
-	public static bool testQucikBuilding = false;
+	public static bool testQuickBuilding = false;
 	public static bool buildingTestCompleted = false;
 
 	void Awake()

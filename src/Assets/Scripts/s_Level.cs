@@ -976,9 +976,9 @@ public class s_Level : MonoBehaviour {
         s_Prefabs prefabs = FindObjectOfType<s_Prefabs>();
 
         if (iData.music != null) {
-            int tLenght = iData.music.Length;
-            music = new int[tLenght];
-            for (int i = 0; i < tLenght; i++) {
+            int tLength = iData.music.Length;
+            music = new int[tLength];
+            for (int i = 0; i < tLength; i++) {
                 music[i] = iData.music[i];
             }
         }

@@ -212,7 +212,7 @@ public class s_Results : MonoBehaviour
 		}
 	}
 
-	private void UpdateSmallCointPosition()
+	private void UpdateSmallCoinPosition()
 	{
 		this.captionCards_value.ForceMeshUpdate();
 		float offsetX = this.captionCards_value.width * this.captionCards_value.Scale.x - 0.4f;
@@ -226,7 +226,7 @@ public class s_Results : MonoBehaviour
 		float minSpeed = 0.015f;
 		float speed = maxSpeed;
 		yield return new WaitForSeconds(0.2f);
-		this.UpdateSmallCointPosition();
+		this.UpdateSmallCoinPosition();
 		this.UpdateButtonsVisibility();
 		this.buttonReplay.gameObject.SetActive(true);
 		this.buttonContinue.gameObject.SetActive(true);

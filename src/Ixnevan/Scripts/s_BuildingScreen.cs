@@ -177,7 +177,7 @@ public class s_BuildingScreen : MonoBehaviour
 		float time = 0f;
 		while (time < 1f) {
 			time += Time.deltaTime;
-			if (s_Common.testQucikBuilding) {
+			if (s_Common.testQuickBuilding) {
 				time = 1f;
 			}
 			if (time > 1f) {
@@ -278,7 +278,7 @@ public class s_BuildingScreen : MonoBehaviour
 		float time = 0f;
 		while (time < 1f) {
 			time += Time.deltaTime;
-			if (s_Common.testQucikBuilding) {
+			if (s_Common.testQuickBuilding) {
 				time = 1f;
 			}
 			if (time > 1f) {

@@ -150,7 +150,7 @@ public class s_BuildButton : s_Button {
 			}
 		}
 		
-		if (s_Common.testQucikBuilding) {
+		if (s_Common.testQuickBuilding) {
 			PreviewUpdate(false);
 		}
 	}

@@ -129,7 +129,7 @@ public class s_BuildEffect : MonoBehaviour {
         float t = 0;        
         while (t < 1) {
             t += Time.deltaTime * speed; 
-            if (s_Common.testQucikBuilding) { t = 1; }
+            if (s_Common.testQuickBuilding) { t = 1; }
             if (t > 1) { t = 1; }
             int tY = (int) Mathf.Lerp(0, iMapHeight - 1, t);
             if (buildType == TBuildType.BurnIverted) {
